@@ -1,0 +1,20 @@
+using Infragistics.Windows.DataPresenter;
+using System.Windows.Controls;
+using CTEdit.Controls;
+using CTEdit.Controls.Attributes;
+using CTEdit.Controls.Commands;
+using CTEdit.Controls.Templates;
+using CTEdit.Core;
+using CTEdit.Core.Tools;
+using CTEdit.GeneralTools;
+using CTEdit.Persistence.Items;
+using CTEdit.Persistence;
+
+namespace CTEdit.Controls
+{
+  /// <summary>
+  /// Ordered by severity, so a higher value is worse and statuses can be compared numerically.
+  /// </summary>
+  public enum ItemStatus { None = 0, Ok = 1, Warning = 2, Error = 3 };
+
+}

@@ -1,0 +1,28 @@
+using System;
+using CTEdit.Controls.Attributes;
+using System.Windows.Controls;
+using System.Windows;
+using CTEdit.GeneralTools;
+using CTEdit.Persistence.Items;
+using CTEdit.Controls.Commands;
+using Infragistics.Windows.Editors;
+using CTEdit.SkinsAndTags;
+using CTEdit.Visualization.Interfaces;
+using Log;
+
+namespace CTEdit.Controls.Scheduler.Editors
+{
+  /// <summary>
+  /// Lets scheduler editors report edits to their content without the host knowing the concrete
+  /// editor type.
+  /// </summary>
+  public interface ICustomEditor
+  {
+    event EventHandler ContentValueChanged;
+    /// <summary>
+    /// Raises ContentValueChanged; implementers fire it from here so subscribers get one
+    /// notification per change.
+    /// </summary>
+    void RaiseContentValueChanged(EventArgs e);
+  }
+}

@@ -1,0 +1,13 @@
+using CTEdit.Controls.Commands;
+using System.Windows.Controls;
+using System.Windows;
+using CTEdit.GeneralTools;
+using CTEdit.Core.Tools;
+
+namespace CTEdit.Core
+{
+  /// <summary>
+  /// Values start at 1, so a default of 0 is not a valid level.
+  /// </summary>
+  public enum AccessLevels { User = 1, Admin = 2 }
+}

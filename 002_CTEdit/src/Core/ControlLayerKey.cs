@@ -1,0 +1,12 @@
+using CTEdit.Controls.Attributes;
+using CTEdit.Persistence.Items;
+using CTEdit.Visualization.Interfaces;
+using Log;
+
+namespace CTEdit.Core
+{
+  /// <summary>
+  /// Internal, so these keys stay inside the assembly.
+  /// </summary>
+  internal enum ControlLayerKey { Weather, Alarm, Forcible, Message, Global }
+}
