@@ -796,12 +796,12 @@ namespace CTEdit
 
                         if (errors.IsError)
                         {
-                            image.Source = new BitmapImage(new Uri("pack://application:,,,/CTEdit2;v5.0.0.2161;227b7cc0725a388c;component/Resources/Images/icon_error_64x64.png"));
+                            image.Source = new BitmapImage(new Uri("pack://application:,,,/CTEdit2;component/Resources/Images/icon_error_64x64.png"));
                             msgBox.Text = Properties.Resources.Message_Errors_TabGenerate;
                         }
                         else
                         {
-                            image.Source = new BitmapImage(new Uri("pack://application:,,,/CTEdit2;v5.0.0.2161;227b7cc0725a388c;component/Resources/Images/icon_warning_64x64.png"));
+                            image.Source = new BitmapImage(new Uri("pack://application:,,,/CTEdit2;component/Resources/Images/icon_warning_64x64.png"));
                             msgBox.Text = Properties.Resources.Message_Warnings_TabGenerate;
                         }
 

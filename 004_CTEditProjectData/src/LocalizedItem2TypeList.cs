@@ -5,7 +5,7 @@ namespace CTEdit.ProjectData
     /// <summary>
     /// Complex type to store a languae item.
     /// </summary>
-	public class LocalizedItem2TypeList : XmlLib.CustomListBase
+	public class LocalizedItem2TypeList : CustomListBase
     {
 
       

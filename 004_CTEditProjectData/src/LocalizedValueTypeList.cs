@@ -5,7 +5,7 @@ namespace CTEdit.ProjectData
     /// <summary>
     /// Complextype to store for different languages.
     /// </summary>
-	public class LocalizedValueTypeList : XmlLib.CustomListBase
+	public class LocalizedValueTypeList : CustomListBase
     {
 
       

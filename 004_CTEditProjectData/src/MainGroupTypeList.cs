@@ -2,7 +2,7 @@ using XmlLib;
 
 namespace CTEdit.ProjectData
 {
-	public class MainGroupTypeList : XmlLib.CustomListBase
+	public class MainGroupTypeList : CustomListBase
     {
 
       

@@ -2,7 +2,7 @@ using XmlLib;
 
 namespace CTEdit.ProjectData
 {
-	public class MiddleGroupTypeList : XmlLib.CustomListBase
+	public class MiddleGroupTypeList : CustomListBase
     {
 
       

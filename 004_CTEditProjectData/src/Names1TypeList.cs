@@ -2,7 +2,7 @@ using XmlLib;
 
 namespace CTEdit.ProjectData
 {
-	public class Names1TypeList : XmlLib.CustomListBase
+	public class Names1TypeList : CustomListBase
     {
 
       

@@ -2,7 +2,7 @@ using XmlLib;
 
 namespace CTEdit.ProjectData
 {
-	public class Names2TypeList : XmlLib.CustomListBase
+	public class Names2TypeList : CustomListBase
     {
 
       

@@ -2,7 +2,7 @@ using XmlLib;
 
 namespace CTEdit.ProjectData
 {
-	public class PeriodTypeList : XmlLib.CustomListBase
+	public class PeriodTypeList : CustomListBase
     {
 
       

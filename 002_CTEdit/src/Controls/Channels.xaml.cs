@@ -595,7 +595,7 @@ namespace CTEdit.Controls
                 return;
             }
 
-            if ((DevParameter.ParameterBaseType.Unsigned.Equals(device.Parameter.ParamType.BaseType)) || (DevParameter.ParameterBaseType.Text.Equals(device.Parameter.ParamType.BaseType)))
+            if ((DevParameter.ParameterBaseType.BTUnsigned.Equals(device.Parameter.ParamType.BaseType)) || (DevParameter.ParameterBaseType.BTString.Equals(device.Parameter.ParamType.BaseType)))
             {
                 if (device.Parameter.ParamType.MaximumValue != null)
                 {
@@ -982,7 +982,7 @@ namespace CTEdit.Controls
                     foreach (DevParameter.DeviceParameter dp in dev.ValueParameters)
                     {
                         // Only Unsigned and Text parameters take their values from the project.
-                        if (DevParameter.ParameterBaseType.Unsigned.Equals(dp.Parameter.ParamType.BaseType) || DevParameter.ParameterBaseType.Text.Equals(dp.Parameter.ParamType.BaseType))
+                        if (DevParameter.ParameterBaseType.BTUnsigned.Equals(dp.Parameter.ParamType.BaseType) || DevParameter.ParameterBaseType.BTString.Equals(dp.Parameter.ParamType.BaseType))
                         {
                             focusParameter = _activeData.Project.GetEtsParameter(dp);
                             if (focusParameter != null)

@@ -1,13 +1,7 @@
 using Infragistics.Windows.DataPresenter;
 using System.Windows.Controls;
 using CTEdit.Controls;
-using CTEdit.Controls.Attributes;
-using CTEdit.Controls.Commands;
-using CTEdit.Controls.Templates;
 using CTEdit.Core;
-using CTEdit.Core.Tools;
-using CTEdit.GeneralTools;
-using CTEdit.Persistence.Items;
 using CTEdit.Persistence;
 
 namespace CTEdit.Controls

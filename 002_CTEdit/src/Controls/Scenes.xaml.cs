@@ -26,7 +26,7 @@ namespace CTEdit.Controls
         /// Shared by every instance and assigned to each add-scene button image.
         /// </summary>
         private static BitmapImage s_addElemIcon =
-         new BitmapImage(new Uri("pack://application:,,,/CTEdit2;v5.0.0.2161;227b7cc0725a388c;component/Resources/Images/AddElem.png"));
+         new BitmapImage(new Uri("pack://application:,,,/CTEdit2;component/Resources/Images/AddElem.png"));
 
         private DataTable mDataTable;
 
@@ -62,6 +62,7 @@ namespace CTEdit.Controls
 
             if (!classHandlerRegistered)
             {
+                EventManager.RegisterClassHandler(typeof(LabelPresenter), ContextMenuOpeningEvent, new ContextMenuEventHandler(OnHeaderContextMenuOpening));
                 classHandlerRegistered = true;
             }
 

@@ -24,8 +24,8 @@ namespace CTEdit.Controls
         /// <summary>
         /// Both icons are static, so every control shares one loaded bitmap for each state.
         /// </summary>
-        static BitmapImage s_iconWarning = new BitmapImage(new Uri("pack://application:,,,/CTEdit2;v5.0.0.2161;227b7cc0725a388c;component/Resources/Images/icon_warning.gif"));
-        static BitmapImage s_iconError = new BitmapImage(new Uri("pack://application:,,,/CTEdit2;v5.0.0.2161;227b7cc0725a388c;component/Resources/Images/icon_error.gif"));
+        static BitmapImage s_iconWarning = new BitmapImage(new Uri("pack://application:,,,/CTEdit2;component/Resources/Images/icon_warning.gif"));
+        static BitmapImage s_iconError = new BitmapImage(new Uri("pack://application:,,,/CTEdit2;component/Resources/Images/icon_error.gif"));
 
         private void setToolTip(string txt)
         {

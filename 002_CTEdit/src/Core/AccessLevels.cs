@@ -1,8 +1,5 @@
-using CTEdit.Controls.Commands;
 using System.Windows.Controls;
 using System.Windows;
-using CTEdit.GeneralTools;
-using CTEdit.Core.Tools;
 
 namespace CTEdit.Core
 {

@@ -1,8 +1,5 @@
 using System;
 using CTEdit.Core;
-using CTEdit.Controls.Attributes;
-using CTEdit.Persistence.Items;
-using CTEdit.Visualization.Interfaces;
 using Log;
 
 namespace CTEdit.Core

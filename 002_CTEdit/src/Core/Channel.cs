@@ -280,14 +280,14 @@ namespace CTEdit.Core {
     /// <returns></returns>
     public string GetDevParameterValue(string nameStartWith, string defaultValue, bool convertParam, out ParameterBaseType type)
     {
-      type = ParameterBaseType.ptUndefined;
+      type = ParameterBaseType.BTNone;
       DeviceParameter param = GetDevParameter(nameStartWith);
       if (param!=null)
       {
         type = param.Parameter.ParamType.BaseType;
         // Undefined and multilingual parameters are read through the project ETS parameter, not
         // the device parameter value.
-        if (ParameterBaseType.ptUndefined.Equals(param.Parameter.ParamType.BaseType) || ParameterBaseType.ptMultilingual.Equals(param.Parameter.ParamType.BaseType))
+        if (ParameterBaseType.BTNone.Equals(param.Parameter.ParamType.BaseType) || ParameterBaseType.ptMultilingual.Equals(param.Parameter.ParamType.BaseType))
         {
           //multiple languages
           var etsparam = Project.GetEtsParameter(param);
@@ -296,7 +296,7 @@ namespace CTEdit.Core {
         else if (convertParam)
         {
           //convert signed, include signed and sfloat
-          if (ParameterBaseType.ptSignedValue.Equals(param.Parameter.ParamType.BaseType) || ParameterBaseType.ptFloatValue.Equals(param.Parameter.ParamType.BaseType))
+          if (ParameterBaseType.BTSigned.Equals(param.Parameter.ParamType.BaseType) || ParameterBaseType.ptFloatValue.Equals(param.Parameter.ParamType.BaseType))
           {
             // Only signed and float types are converted, and only when convertParam is true; other
             // types return the raw value.
@@ -325,7 +325,7 @@ namespace CTEdit.Core {
       if (query.Any())
       {
         DeviceParameter par = query.First();
-        if (ParameterBaseType.ptUndefined.Equals(par.Parameter.ParamType.BaseType) || ParameterBaseType.ptMultilingual.Equals(par.Parameter.ParamType.BaseType))
+        if (ParameterBaseType.BTNone.Equals(par.Parameter.ParamType.BaseType) || ParameterBaseType.ptMultilingual.Equals(par.Parameter.ParamType.BaseType))
         {
           //multiple languages
           var etsparam = Project.GetEtsParameter(par);

@@ -1,6 +1,3 @@
-using CTEdit.Controls.Attributes;
-using CTEdit.Persistence.Items;
-using CTEdit.Visualization.Interfaces;
 using Log;
 
 namespace CTEdit.Core

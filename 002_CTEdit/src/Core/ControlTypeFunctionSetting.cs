@@ -1,7 +1,4 @@
-using CTEdit.Controls.Attributes;
-using CTEdit.Persistence.Items;
 using System.Windows;
-using CTEdit.GeneralTools;
 
 namespace CTEdit.Core
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CTEdit.Controls.Attributes;
 
 namespace CTEdit.Core
 {

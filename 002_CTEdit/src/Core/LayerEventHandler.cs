@@ -1,15 +1,8 @@
 using System.Windows.Controls;
 using System.Windows;
-using CTEdit.Controls.Attributes;
 using CTEdit.Controls;
-using CTEdit.Controls.Templates;
-using CTEdit.Persistence.Items;
-using CTEdit.SkinsAndTags;
-using CTEdit.Controls.Commands;
 using Log;
 using System.Linq.Expressions;
-using CTEdit.GeneralTools;
-using CTEdit.Core.Tools;
 
 namespace CTEdit.Core
 {

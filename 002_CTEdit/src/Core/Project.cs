@@ -1219,8 +1219,8 @@ namespace CTEdit.Core
                 {
                     if (layerItem.Function != null)
                     {
-                        if (layerItem.Function.FunctionType.ID == FunctionIDs.FieldDynScene ||
-                            layerItem.Function.FunctionType.ID == FunctionIDs.FieldRetScene)
+                        if (layerItem.Function.FunctionType.ID == FunctionIDs.SaveSzenario ||
+                            layerItem.Function.FunctionType.ID == FunctionIDs.WriteSzenarioToBus)
                         {
                             if (layerItem.Function.Parameters != null && layerItem.Function.Parameters.Count > 0)
                             {
@@ -1543,8 +1543,8 @@ namespace CTEdit.Core
             if (param == null)
             {
                 bool isModifiable = false;
-                if (devParam.Parameter.ParamType.BaseType.Equals(DeviceParameter.ParameterBaseType.Enumeration)
-                    || devParam.Parameter.ParamType.BaseType.Equals(DeviceParameter.ParameterBaseType.Pointer))
+                if (devParam.Parameter.ParamType.BaseType.Equals(ParameterBaseType.BTEnum)
+                    || devParam.Parameter.ParamType.BaseType.Equals(ParameterBaseType.Pointer))
                 {
                     if (!devParam.Name.Equals(mLibrary.VersioningETSParamName))
                     {
@@ -1742,7 +1742,7 @@ namespace CTEdit.Core
         /// </summary>
         public void ConfigEncoderRefresh(Library library)
         {
-            Version version = Assembly.GetExecutingAssembly().GetName().Version;
+            System.Version version = Assembly.GetExecutingAssembly().GetName().Version;
 
             string visComObj = string.Join(";", // to create string out of all the visComObj strings
                 library.ETSDevice.DeviceCommunicationObjects
@@ -1825,8 +1825,8 @@ namespace CTEdit.Core
 
             foreach (KeyValuePair<string, DeviceParameter> param in sortedDevParams)
             {
-                if (param.Value.Parameter.ParamType.BaseType.Equals(DeviceParameter.ParameterBaseType.Enumeration)
-                    || param.Value.Parameter.ParamType.BaseType.Equals(DeviceParameter.ParameterBaseType.Pointer))
+                if (param.Value.Parameter.ParamType.BaseType.Equals(ParameterBaseType.BTEnum)
+                    || param.Value.Parameter.ParamType.BaseType.Equals(ParameterBaseType.Pointer))
                 {
                     ETSParameter newParam = this.GetEtsParameter(param.Value);
                     if (newParam != null)

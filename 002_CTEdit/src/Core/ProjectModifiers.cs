@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Security.Cryptography;
 using Ets.Plugin.Helper;
+using ChecksumUtils = Ets.Plugin.Helper.ChecksumUtils;
 using CTEdit.Persistence;
 using System.Runtime.Serialization;
 
@@ -153,7 +154,7 @@ namespace CTEdit.Core
                         // modified, because its getter treats a null stored value as modified.
                         if (mProject.ActiveSkin != null)
                         {
-                            status = CheckSum.GetMD5(mProject.ActiveSkin.Name);
+                            status = ChecksumUtils.CreateChecksum.Create(mProject.ActiveSkin.Name ?? "");
                         }
                         else
                         {

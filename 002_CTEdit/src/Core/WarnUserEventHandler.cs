@@ -1,14 +1,7 @@
 using System.Windows.Controls;
 using System.Windows;
-using CTEdit.Controls.Attributes;
 using CTEdit.Controls;
-using CTEdit.Controls.Templates;
-using CTEdit.Persistence.Items;
-using CTEdit.SkinsAndTags;
-using CTEdit.Controls.Commands;
 using CTEdit.Persistence;
-using CTEdit.Core.Tools;
-using CTEdit.GeneralTools;
 
 namespace CTEdit.Core
 {

@@ -10,7 +10,6 @@ using Log;
 using Infragistics.Windows.DataPresenter.Events;
 using Microsoft.Win32;
 using Ets.Plugin.Helper.Project.eib;
-using Ets.Plugin.Helper.Project.eib.ProjectData;
 using System.Windows;
 using Ets.Plugin.Helper.Exceptions;
 using Ets.Plugin.Helper.Project.eib.DeviceParameter;

@@ -752,7 +752,8 @@ public partial class Layers : UserControl
 
     /// <summary>
     /// Read-only means: the whole hidden layer, a missing item, any header, the SwitchLayer footer
-    /// on ordinary layers, and the GotoNext footer on the home layer. All other items are editable.
+    /// on the top layers after home, and the GotoNext footer on the home layer. All other items are
+    /// editable.
     /// </summary>
     private bool IsLayerItemReadOnly(CTEdit.Core.LayerItem li) {
         if (_ActiveLayer.Type == CTEdit.Core.LayerType.HiddenLayer) {
@@ -764,7 +765,7 @@ public partial class Layers : UserControl
         if (li.Type == CTEdit.Core.ItemType.Header) {
             return true;
         }
-        if (_ActiveLayer.Type == CTEdit.Core.LayerType.NormalLayer) {
+        if (_ActiveLayer.Type == CTEdit.Core.LayerType.TopLayer) {
             if (_ActiveLayer != _activeData.Project.GetHomeLayer()) {
                 if (li.Type != CTEdit.Core.ItemType.Footer) {
                     return false;

@@ -214,8 +214,8 @@ namespace CTEdit.Layer_GUI
             if (topLayerCount >= 40)
             {
                 MessageBox.Show(
-                    string.Format(Resources.max_layers_reached_text, 40),
-                    Resources.max_layers_reached_title);
+                    string.Format(Properties.Resources.max_layers_reached_text, 40),
+                    Properties.Resources.max_layers_reached_title);
                 return;
             }
             var dlg = new LayerSelectionWindow(_activeData);
@@ -240,8 +240,8 @@ namespace CTEdit.Layer_GUI
             if (_ActiveLayer == null)
             {
                 MessageBox.Show(
-                    Resources.ResourceManager.GetString("NoLayerSelected", Resources.Culture),
-                    Resources.ResourceManager.GetString("InvalidOperation", Resources.Culture),
+                    Properties.Resources.ResourceManager.GetString("NoLayerSelected", Properties.Resources.Culture),
+                    Properties.Resources.ResourceManager.GetString("InvalidOperation", Properties.Resources.Culture),
                     MessageBoxButton.OK,
                     MessageBoxImage.Warning);
                 return;
@@ -310,8 +310,8 @@ namespace CTEdit.Layer_GUI
             if (_ActiveLayer == null)
             {
                 MessageBox.Show(
-                    Resources.ResourceManager.GetString("NoLayerSelected", Resources.Culture),
-                    Resources.ResourceManager.GetString("InvalidOperation", Resources.Culture),
+                    Properties.Resources.ResourceManager.GetString("NoLayerSelected", Properties.Resources.Culture),
+                    Properties.Resources.ResourceManager.GetString("InvalidOperation", Properties.Resources.Culture),
                     MessageBoxButton.OK,
                     MessageBoxImage.Warning);
                 return;
@@ -345,8 +345,8 @@ namespace CTEdit.Layer_GUI
             if (_ActiveLayer == null)
             {
                 MessageBox.Show(
-                    Resources.ResourceManager.GetString("NoLayerSelected", Resources.Culture),
-                    Resources.ResourceManager.GetString("InvalidOperation", Resources.Culture),
+                    Properties.Resources.ResourceManager.GetString("NoLayerSelected", Properties.Resources.Culture),
+                    Properties.Resources.ResourceManager.GetString("InvalidOperation", Properties.Resources.Culture),
                     MessageBoxButton.OK,
                     MessageBoxImage.Warning);
                 return;

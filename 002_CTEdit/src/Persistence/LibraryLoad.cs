@@ -16,8 +16,6 @@ using IconConverter;
 using CTEdit.Core;
 using Log;
 using CTEdit.Properties;
-using CTEdit.Core.Data;
-using CTEdit.Core.Service;
 
 namespace CTEdit.Persistence
 {
@@ -64,7 +62,7 @@ namespace CTEdit.Persistence
         LoadETSDEvice();
 
         // Load the library
-        Uri baselib = new Uri("CTEdit2;v5.0.0.2161;227b7cc0725a388c;component/Library.xml", UriKind.RelativeOrAbsolute);
+        Uri baselib = new Uri("CTEdit2;component/Library.xml", UriKind.RelativeOrAbsolute);
         StreamResourceInfo sri = Application.GetResourceStream(baselib);
         // When the embedded resource cannot be found nothing is parsed and IsLoaded stays false.
         // No exception is raised in that case.

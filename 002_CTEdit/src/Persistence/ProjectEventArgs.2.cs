@@ -1,7 +1,4 @@
-using CTEdit.SkinsAndTags;
-using CTEdit.Controls.Attributes;
 using CTEdit.Core;
-using CTEdit.GeneralTools;
 
 namespace CTEdit.Persistence
 {

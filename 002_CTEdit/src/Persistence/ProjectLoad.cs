@@ -903,14 +903,8 @@ namespace CTEdit.Persistence
                 {
                     foreach (var item in template.Childs)
                     {
-                        try
-                        {
-                            l.GetItem(item.Key);
-                        }
-                        catch
-                        {
-                            l.Childs.Add(item);
-                        }
+                        if (l.GetItem(item.Key) == null)
+                            l.Childs.Add(item.Clone());
                     }
                 }
             }

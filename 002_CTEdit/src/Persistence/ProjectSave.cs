@@ -13,6 +13,7 @@ using Ets.Plugin.Helper.ETS;
 using Ets.Plugin.Helper.Exceptions;
 using Ets.Plugin.Helper.Interface;
 using Ets.Plugin.Helper.Project.eib;
+using Enumerations = Ets.Plugin.Helper.Project.eib.Enumerations;
 using Ets.Plugin.Helper.RcEditUnitTests;
 using Log;
 using XmlLib;

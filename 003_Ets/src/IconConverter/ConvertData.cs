@@ -473,6 +473,11 @@ namespace IconConverter
         SiemensRF = 0x20,
 
         /// <summary>
+        /// Das Touch-Panel, für das der Editor Projekte erstellt
+        /// </summary>
+        SelsatiaF1 = 0x40,
+
+        /// <summary>
         /// Alle Geräte
         /// </summary>
         All = 0xffff

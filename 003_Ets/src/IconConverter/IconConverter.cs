@@ -183,7 +183,7 @@ namespace IconConverter {
                     }
                 }
 				
-                this.BinFilePacker.Add(BinFileType.Global, stream);
+                this.BinFilePacker.Add(BinFileType.GlobalData, stream);
             }
         }
 
@@ -255,7 +255,7 @@ namespace IconConverter {
                         }
                     }
                 }
-                this.BinFilePacker.Add(BinFileType.SceneConfiguration, stream);
+                this.BinFilePacker.Add(BinFileType.Szenarios, stream);
             }
         }
 
@@ -365,7 +365,7 @@ namespace IconConverter {
                         writer.Write(byte.Parse(channel.Attributes["Param"].Value));
                     }
                 }
-                this.BinFilePacker.Add(BinFileType.WirelessChannels, stream);
+                this.BinFilePacker.Add(BinFileType.Channel, stream);
             }
         }
 
@@ -597,7 +597,7 @@ namespace IconConverter {
                     }
                     writer.Write((byte)0xff);
                 }
-                this.BinFilePacker.Add(BinFileType.Timing, stream);
+                this.BinFilePacker.Add(BinFileType.Timmings, stream);
             }
         }
         /// <summary>
@@ -648,7 +648,7 @@ namespace IconConverter {
                         writer.Write(isolatin1.GetBytes(s));
                     }
                 }
-                this.BinFilePacker.Add(BinFileType.Texts, stream);
+                this.BinFilePacker.Add(BinFileType.Text, stream);
             }
         }
 
@@ -841,7 +841,7 @@ namespace IconConverter {
             doc.XmlResolver = null;
             using (FileStream stream = File.Open(path.Output + "comobj.bin", FileMode.Create)) {
                 BinaryWriter writer = new BinaryWriter(stream);
-                var streamInfo = System.Windows.Application.GetResourceStream(new Uri("CTEdit2;v5.0.0.2161;227b7cc0725a388c;component/CommunicationObjectsDef.xml", UriKind.RelativeOrAbsolute));
+                var streamInfo = System.Windows.Application.GetResourceStream(new Uri("/CTEdit2;component/CommunicationObjectsDef.xml", UriKind.RelativeOrAbsolute));
                 if (streamInfo != null && streamInfo.Stream != null && streamInfo.Stream.Length > 0) {
                     using (StreamReader reader = new StreamReader(streamInfo.Stream)) {
                         doc.Load(reader);
@@ -889,7 +889,7 @@ namespace IconConverter {
                 else {
                     throw new ArgumentException("Resource: 'RCEdit;component/CommunicationObjectsDef.xml'* not found");
                 }
-                this.BinFilePacker.Add(BinFileType.RAMComobj, stream);
+                this.BinFilePacker.Add(BinFileType.ComObjects, stream);
             }
         }
 
@@ -1138,7 +1138,7 @@ namespace IconConverter {
                         }
                     }
                 }
-                this.BinFilePacker.Add(BinFileType.Configuration, stream);
+                this.BinFilePacker.Add(BinFileType.Menu, stream);
             }
         }
 
@@ -1361,7 +1361,7 @@ namespace IconConverter {
 
             bool isSigned = false;
 
-            if (pbt != ParameterBaseType.BTAutomatic) {
+            if (pbt != ParameterBaseType.BTNone) {
                 isSigned = pbt == ParameterBaseType.BTSigned;
                 switch (pbt) {
                     case ParameterBaseType.BTUnsigned:

@@ -247,7 +247,7 @@ namespace CTEdit.Controls.CommonControls
             // The absolute pack URI is resolved once here, so a failure to load generic.xaml
             // surfaces as a TypeInitializationException on first use of the type.
             s_resourceDict.Source = new Uri(
-                "pack://application:,,,/CTEdit2;v5.0.0.2161;227b7cc0725a388c;component/Controls/CommonControls/generic.xaml",
+                "pack://application:,,,/CTEdit2;component/Controls/CommonControls/generic.xaml",
                 UriKind.Absolute);
             // Makes WPF look up the theme style keyed by this type rather than the base Control
             // style.

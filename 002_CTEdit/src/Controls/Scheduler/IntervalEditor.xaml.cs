@@ -9,7 +9,6 @@ using CTEdit.Properties;
 
 using CTEdit.Controls.Scheduler.Editors;
 using System.Windows.Threading;
-using CTEdit.FileEditor.Helpers;
 using System.Windows.Forms.Integration;
 using System.Drawing.Drawing2D;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -82,12 +81,12 @@ namespace CTEdit.Controls.Scheduler
                 // 23:59 is the end-of-day marker, so no step goes past it.
                 if (ts.Hours == 23 && ts.Minutes == 59)
                 {
-                    MessageBox.Show(Resources.scheduler_msg_timeline_top_limit);
+                    MessageBox.Show(Properties.Resources.scheduler_msg_timeline_top_limit);
                     return;
                 }
                 else if (ts.Hours == 0 && ts.Minutes == 0)
                 {
-                    MessageBox.Show(Resources.scheduler_msg_not_allowed);
+                    MessageBox.Show(Properties.Resources.scheduler_msg_not_allowed);
                     return;
                 }
                 else if (ts.Hours == 23 && ts.Minutes >= 45)
@@ -118,7 +117,7 @@ namespace CTEdit.Controls.Scheduler
             }
             catch (Exception e)
             {
-                MessageBox.Show(Resources.scheduler_msg_timeline_error);
+                MessageBox.Show(Properties.Resources.scheduler_msg_timeline_error);
                 return;
             }
         }
@@ -136,12 +135,12 @@ namespace CTEdit.Controls.Scheduler
                 // 00:00 is the bottom of the day, so stepping down from it is refused.
                 if (ts.Hours == 0 && ts.Minutes == 0)
                 {
-                    MessageBox.Show(Resources.scheduler_msg_timeline_bottom_limit);
+                    MessageBox.Show(Properties.Resources.scheduler_msg_timeline_bottom_limit);
                     return;
                 }
                 else if (ts.Hours == 23 && ts.Minutes == 59)
                 {
-                    MessageBox.Show(Resources.scheduler_msg_not_allowed);
+                    MessageBox.Show(Properties.Resources.scheduler_msg_not_allowed);
                     return;
                 }
                 else if (ts.Minutes == 0)
@@ -162,7 +161,7 @@ namespace CTEdit.Controls.Scheduler
             }
             catch (Exception e)
             {
-                MessageBox.Show(Resources.scheduler_msg_timeline_error);
+                MessageBox.Show(Properties.Resources.scheduler_msg_timeline_error);
                 return;
             }
         }
@@ -336,7 +335,7 @@ namespace CTEdit.Controls.Scheduler
             // Check minimum interval length
             if((SchedulerWorkspace.Instance.SelectedInterval.End - SchedulerWorkspace.Instance.SelectedInterval.Start).TotalMinutes <= 15)
             {
-                MessageBox.Show(Resources.scheduler_msg_minimum_interval_length_error);
+                MessageBox.Show(Properties.Resources.scheduler_msg_minimum_interval_length_error);
             }
             else
             {
@@ -516,7 +515,7 @@ namespace CTEdit.Controls.Scheduler
                 }
                 else
                 {
-                    MessageBox.Show(Resources.scheduler_msg_minimum_interval_length_error);
+                    MessageBox.Show(Properties.Resources.scheduler_msg_minimum_interval_length_error);
                     BindingExpression binding = BindingOperations.GetBindingExpression(txtStartTime, TextBox.TextProperty);
                     // UpdateTarget restores the last accepted value into the text box.
                     binding.UpdateTarget();
@@ -525,7 +524,7 @@ namespace CTEdit.Controls.Scheduler
             }
             else
             {
-                MessageBox.Show(Resources.scheduler_msg_timeline_error);
+                MessageBox.Show(Properties.Resources.scheduler_msg_timeline_error);
                 BindingExpression binding = BindingOperations.GetBindingExpression(txtStartTime, TextBox.TextProperty);
                 binding.UpdateTarget();
                 return;
@@ -549,7 +548,7 @@ namespace CTEdit.Controls.Scheduler
                 }
                 else
                 {
-                    MessageBox.Show(Resources.scheduler_msg_minimum_interval_length_error);
+                    MessageBox.Show(Properties.Resources.scheduler_msg_minimum_interval_length_error);
                     BindingExpression binding = BindingOperations.GetBindingExpression(txtEndTime, TextBox.TextProperty);
                     binding.UpdateTarget();
                     return;
@@ -557,7 +556,7 @@ namespace CTEdit.Controls.Scheduler
             }
             else
             {
-                MessageBox.Show(Resources.scheduler_msg_timeline_error);
+                MessageBox.Show(Properties.Resources.scheduler_msg_timeline_error);
                 BindingExpression binding = BindingOperations.GetBindingExpression(txtEndTime, TextBox.TextProperty);
                 binding.UpdateTarget();
                 return;

@@ -359,7 +359,7 @@ namespace CTEdit.Controls.Scheduler
                 ResourceDictionary dict = new ResourceDictionary();
                 // Loaded on every drawn interval; CaptionBrush must be a LinearGradientBrush or
                 // the casts below throw.
-                dict.Source = new Uri("/CTEdit2;v5.0.0.2161;227b7cc0725a388c;component/Controls/Scheduler/ControlCommonStyle.xaml", UriKind.RelativeOrAbsolute);
+                dict.Source = new Uri("/CTEdit2;component/Controls/Scheduler/ControlCommonStyle.xaml", UriKind.RelativeOrAbsolute);
                 if (si.IgnoreValue == true)
                 {
                     BrushConverter brushConvert = new BrushConverter();

@@ -428,9 +428,8 @@ namespace CTEdit.Controls.Scheduler
         {
             SchedulerDefaultSetup schedulerDefaultSetup = null;
 
-            // The pack URI names the assembly, its version and its public key token, so a rebuild
-            // with a different version or key makes GetResourceStream fail.
-            System.Windows.Resources.StreamResourceInfo resourceInfo = Application.GetResourceStream(new Uri("pack://application:,,,/CTEdit2;v5.0.0.2161;227b7cc0725a388c;component/Controls/Scheduler/SchedulerConfig.xml", UriKind.RelativeOrAbsolute));
+            // The pack URI names the assembly only, so it resolves for any version of the build.
+            System.Windows.Resources.StreamResourceInfo resourceInfo = Application.GetResourceStream(new Uri("pack://application:,,,/CTEdit2;component/Controls/Scheduler/SchedulerConfig.xml", UriKind.RelativeOrAbsolute));
             if (resourceInfo != null)
             {
                 try

@@ -10,7 +10,6 @@ using Ets.Plugin.Helper.ETS;
 using CTEdit.Persistence;
 using Ets.Plugin.Helper.Interface;
 using Ets.Plugin.Helper;
-using CTEdit.Build;
 using Ets.Plugin.Helper.Project;
 using Ets.Plugin.Helper.Project.eib.DeviceParameter;
 using System.Windows;

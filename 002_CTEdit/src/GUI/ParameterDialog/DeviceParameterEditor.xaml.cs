@@ -12,7 +12,6 @@ using CTEdit.GUI.ParameterDialog.Utils;
 using System.Windows.Input;
 using CTEdit.Controls;
 using CTEdit.Controls.CommonControls;
-using CTEdit.Core.Common;
 using System.Windows.Markup;
 using System.Windows.Controls.Primitives;
 using CTEdit.Core;

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 
-using CTEdit.GUI.Resources;
 
 namespace CTEdit.GUI.ParameterDialog
 {

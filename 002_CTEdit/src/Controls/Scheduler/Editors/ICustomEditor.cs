@@ -1,13 +1,7 @@
 using System;
-using CTEdit.Controls.Attributes;
 using System.Windows.Controls;
 using System.Windows;
-using CTEdit.GeneralTools;
-using CTEdit.Persistence.Items;
-using CTEdit.Controls.Commands;
 using Infragistics.Windows.Editors;
-using CTEdit.SkinsAndTags;
-using CTEdit.Visualization.Interfaces;
 using Log;
 
 namespace CTEdit.Controls.Scheduler.Editors

@@ -222,14 +222,14 @@ namespace Ets.Plugin.Helper.Archive
                         subPath = fi.DirectoryName.Substring(sourcePath.Length + 1);
                     }
 
-                    string dirToCopy = destinationPath + "\\" + subPath;
+                    string dirToCopy = System.IO.Path.Combine(destinationPath, subPath);
                     if (!System.IO.Directory.Exists(dirToCopy))
                     {
                         System.IO.Directory.CreateDirectory(dirToCopy);
                     }
 
                   
-                 EncryptFile(fi.FullName, dirToCopy + "\\" + fi.Name, encryptionKey);
+                 EncryptFile(fi.FullName, System.IO.Path.Combine(dirToCopy, fi.Name), encryptionKey);
                 }
                 catch (Exception exc)
                 {
@@ -296,7 +296,7 @@ namespace Ets.Plugin.Helper.Archive
                         subPath = fi.DirectoryName.Substring(sourcePath.Length + 1);
                     }
 
-                    string dirToCopy = destinationPath + "\\" + subPath;
+                    string dirToCopy = System.IO.Path.Combine(destinationPath, subPath);
                     if (!System.IO.Directory.Exists(dirToCopy))
                     {
                         System.IO.Directory.CreateDirectory(dirToCopy);
@@ -304,7 +304,7 @@ namespace Ets.Plugin.Helper.Archive
 
 
                     DecryptFile(fi.FullName,
-                        dirToCopy + "\\" + fi.Name, encryptionKey);
+                        System.IO.Path.Combine(dirToCopy, fi.Name), encryptionKey);
                 }
                 catch (Exception exc)
                 {

@@ -190,7 +190,7 @@ namespace Ets.Plugin.Helper.Archive
         private static string GetPathInArchive(string filepath, string inputFolder)
         {
             string tmp = filepath.Replace(inputFolder, "");
-            tmp = tmp.Substring(0, tmp.LastIndexOf('\\'));
+            tmp = tmp.Substring(0, tmp.LastIndexOf(Path.DirectorySeparatorChar));
 
             return tmp;
         }

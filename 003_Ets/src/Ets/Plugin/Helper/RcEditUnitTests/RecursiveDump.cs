@@ -27,7 +27,7 @@ namespace Ets.Plugin.Helper.RcEditUnitTests
 			this.ExceptionOnReachingDepth = false;
 		}
 
-		public XmlDocument Dump(object[] objects)
+		public XmlDocument Dump(params object[] objects)
 		{
 			this._doc = new XmlDocument();
 			XmlDeclaration decl = this._doc.CreateXmlDeclaration("1.0", "utf-8", null);

@@ -16,6 +16,12 @@ namespace Ets.Plugin.Helper.Project.eib.DeviceParameter
         BTEnum,
         BTLongEnum, // like BTEnum but allows 16 and more items
         BT2ByteFloat,
-        BT4ByteFloat
+        BT4ByteFloat,
+        // Further types the editor (CTEdit) tells apart.
+        TimeParameter,
+        CalendarDayParameter,
+        PictureFile,
+        ptMultilingual,
+        Pointer
     }
 }

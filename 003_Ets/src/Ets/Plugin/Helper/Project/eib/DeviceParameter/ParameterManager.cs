@@ -156,7 +156,7 @@ namespace Ets.Plugin.Helper.Project.eib.DeviceParameter
             if (curParam.Parameter == null) return;
             var eibParam = curParam.Parameter;
 
-            if (eibParam.LowAccess == EIBAccess.EIBAccess_None && eibParam.HighAccess == EIBAccess.EIBAccess_None)
+            if (eibParam.LowAccess == ParameterAccessRight.ParamInaccessible && eibParam.HighAccess == ParameterAccessRight.ParamInaccessible)
                 curParam.Visible = false;
             else curParam.Visible = true;
             DeviceCommunicationObject curDevCom = null;

@@ -1,0 +1,165 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml;
+using CTEdit.ProjectData;
+using WELROTRO.XmlLib;
+using XmlLib;
+using Xunit;
+
+namespace CTEdit.Tests.ProjectData
+{
+    public class XmlLibRuleTests
+    {
+        [Fact]
+        public void ChildClass_IsChosenByTheParentsList_NotByTheElementName()
+        {
+            ConTouch ct = ProjectFileTests.LoadFromText(ProjectFileTests.ProjectXml);
+
+            // "Channels", "Names", "LocalizedItem" and "Scene" each stand under two or more parents.
+            Assert.IsType<ChannelsType>(ct.Channels[0]);
+            SceneType scene = ct.Scenes[0].Scene[0];
+            Assert.IsType<Channels2Type>(scene.Channels[0]);
+            Assert.IsType<Names2Type>(scene.Names[0]);
+            Assert.IsType<LocalizedItem3Type>(scene.Names[0].LocalizedItem.ElementList.Single());
+            var channel = (RCEditCoreChannelType)ct.Channels[0].RCEditCoreChannel.ElementList.First();
+            Assert.IsType<Names1Type>(channel.Names[0]);
+            Assert.All(channel.Names[0].LocalizedItem.ElementList, item => Assert.IsType<ChannelLocalizedItemType>(item));
+            Assert.IsType<LocalizedItem1Type>(ct.Layers[0].Layer[0].Children[0].LayerItem[0].Texts[0].LocalizedItem[0]);
+            Assert.IsType<LocalizedItem2Type>(ct.ETSParameters2Save[0].ETSParameter[0].LocalizedValue[0].LocalizedItem.ElementList.Single());
+
+            // Choice lists hold whichever alternative stands in the XML.
+            SchedulerScenarioType scenario = ct.SchedulerData[0].Scenarios[0].SchedulerScenario[0];
+            Assert.IsType<Channel1Type>(scenario.Reference[0].Choice[0]);
+            Assert.IsType<Temperature1Type>(scenario.Intervals[0].SchedulerInterval[0].ValueElement[0].Choice[0]);
+            Assert.IsType<Scene1Type>(scenario.Intervals[0].SchedulerInterval[1].ValueElement[0].Choice[0]);
+        }
+
+        [Fact]
+        public void AbsentAttributes_KeepTheirDefault_AndHaveNoValue()
+        {
+            ConTouch ct = ProjectFileTests.LoadFromText(
+                "<ConTouch Version='9'><EtsDeviceCommunicationObjects><CommunicationObject Key='co'>" +
+                "<Associations><Association Name='a'/></Associations></CommunicationObject></EtsDeviceCommunicationObjects></ConTouch>");
+
+            Assert.False(ct.Attributes.DeviceDescription.ValueHasValue);
+            Assert.Equal("", ct.Attributes.DeviceName.Value);
+            Assert.True(ct.Attributes.Version.ValueHasValue);
+            var co = ct.EtsDeviceCommunicationObjects[0].CommunicationObject[0];
+            Assert.Equal(XmlAttribTransmissionPriority_tEnum.TransmissionPriority_tEnumeration.etecTPSystem, co.Attributes.TransmissionPriority.Value);
+            var association = co.Associations[0].Association[0];
+            Assert.False(association.Attributes.Send.Value);
+            Assert.False(association.Attributes.Send.ValueHasValue);
+            Assert.Equal("", association.Attributes.Description.Value);
+
+            var withDefault = new DefaultHolder();
+            withDefault.Load(Element("<Holder/>"));
+            Assert.Equal(7, withDefault.Number.Value);
+            withDefault = new DefaultHolder();
+            withDefault.Load(Element("<Holder Number='3'/>"));
+            Assert.Equal(3, withDefault.Number.Value);
+        }
+
+        [Fact]
+        public void Save_LeavesOutUnsetOptionalAttributes_AndWritesChildrenInSchemaOrder()
+        {
+            var ct = new ConTouch();
+            ct.Attributes.ActiveSkinName.Value = "classic";
+            ct.Attributes.DeviceKey.Value = "K";
+            ct.Attributes.DeviceName.Value = "N";
+            ct.Attributes.Version.Value = 9;
+            ct.Attributes.SDcardProgrammingRequired.Value = false;
+            // filled in another order than the schema sequence
+            ct.AddNewLanguages().AddNewLanguage().Attributes.Id.Value = "en";
+            ct.AddNewChannels();
+
+            var doc = new XmlDocument();
+            ct.Save(doc);
+            XmlElement root = doc.DocumentElement;
+            Assert.Equal(new[] { "ActiveSkinName", "DeviceKey", "DeviceName", "Version", "SDcardProgrammingRequired" },
+                         root.Attributes.Cast<XmlAttribute>().Select(a => a.Name));
+            Assert.Equal("9", root.GetAttribute("Version"));
+            Assert.Equal(new[] { "Channels", "Languages" }, root.ChildNodes.Cast<XmlNode>().Select(n => n.Name));
+            // Language's attributes are required: unset ones are written with their default.
+            Assert.Equal("<Language Id=\"en\" IsActive=\"false\" NumericIndex=\"0\" />", root.LastChild.FirstChild.OuterXml);
+
+            ct.Attributes.DeviceDescription.Value = "desc";
+            doc = new XmlDocument();
+            ct.Save(doc);
+            Assert.Equal("desc", doc.DocumentElement.GetAttribute("DeviceDescription"));
+        }
+
+        [Fact]
+        public void ElementWithoutCustomInfo_ThrowsXmlLibException()
+        {
+            // A plain ListBase builds the registered class itself ...
+            var plain = new ListHolder(new PlainList());
+            plain.Load(Element("<Holder><Language Id='en'/></Holder>"));
+            Assert.IsType<LanguageType>(plain.List.ElementList.Single());
+
+            // ... the project's CustomListBase knows only CustomListElementInfos.
+            var custom = new ListHolder(new PlainInfoCustomList());
+            var e = Assert.Throws<XmlLibException>(() => custom.Load(Element("<Holder><Language Id='en'/></Holder>")));
+            Assert.Equal("unexpected class type", e.Message);
+        }
+
+        [Fact]
+        public void ParseExact_ReturnsThePlaceHolderTexts_OrNothing()
+        {
+            Assert.Equal(new[] { "42" }, string.Format("{0} %", "42").ParseExact("{0} %"));
+            Assert.Equal(new[] { "a", "b" }, "[b] a".ParseExact("[{1}] {0}"));
+            Assert.Empty("42 °C".ParseExact("{0} %"));
+        }
+
+        private static XmlElement Element(string xml)
+        {
+            var doc = new XmlDocument();
+            doc.LoadXml(xml);
+            return doc.DocumentElement;
+        }
+
+        private class DefaultHolder : ElementBase
+        {
+            public readonly XmlAttribInteger Number;
+
+            public DefaultHolder() : base("", "Holder", "")
+            {
+                Number = new XmlAttribInteger(this, "Number", "7", XmlElementUsage.Optional, "xs:int");
+                _attributeList = new Attributes(this, Number);
+            }
+        }
+
+        private class Attributes : AttributeList
+        {
+            public Attributes(ElementBase parent, params XmlAttribBase[] attributes) : base(parent)
+            {
+                ListOfAttributes = attributes.ToList();
+            }
+        }
+
+        private class ListHolder : ElementBase
+        {
+            public readonly ListBase List;
+
+            public ListHolder(ListBase list) : base("", "Holder", "")
+            {
+                List = list;
+                _alElementList = new List<ListBase> { list };
+            }
+        }
+
+        private static ListElementInfos LanguageInfo()
+        {
+            return new ListElementInfos("", "Language", "", typeof(LanguageType), "", XmlElementUsage.Required, 1, 1);
+        }
+
+        private class PlainList : ListBase
+        {
+            public PlainList() : base(null, 1, 1) { AddElementInfo(LanguageInfo()); }
+        }
+
+        private class PlainInfoCustomList : CustomListBase
+        {
+            public PlainInfoCustomList() : base(null, 1, 1) { AddElementInfo(LanguageInfo()); }
+        }
+    }
+}
