@@ -3,13 +3,23 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Runtime.InteropServices;
 using EIBA.Interop;
 
 namespace EIBA.Interop.EtecDOM
 {
-    /// <summary>Window handle of the host, only passed through.</summary>
+    /// <summary>Window handle of the host (the COM wire form of an HWND): in-process, the handle is in u.hInproc.</summary>
     public struct _RemotableHandle
     {
+        public int fContext;
+        public __MIDL_IWinTypes_0009 u;
+    }
+
+    [StructLayout(LayoutKind.Explicit)]
+    public struct __MIDL_IWinTypes_0009
+    {
+        [FieldOffset(0)] public int hInproc;
+        [FieldOffset(0)] public int hRemote;
     }
 
     /// <summary>Implemented by the plug-in: the host hands in the device and opens the dialog.</summary>

@@ -19,7 +19,17 @@ namespace CTEdit.Controls
     /// </summary>
     public partial class SchedulerConfigurator : UserControl, INotifyPropertyChanged
     {
-        private readonly List<SchedulerCategory> _categoryDefinitions;
+        /// <summary>
+        /// Heating scenarios hold temperatures and scene scenarios start scenes; both are named
+        /// and a weekday belongs to one scenario of the category. Channel scenarios set values of
+        /// a channel, and a weekday belongs to one scenario of the same channel.
+        /// </summary>
+        private readonly List<SchedulerCategory> _categoryDefinitions = new List<SchedulerCategory>
+        {
+            new SchedulerCategory { Key = SchedulerDataCategory.Heating.ToString(), ReferenceType = typeof(ScenarioName), IntervalValueType = typeof(Temperature), HasPresence = true, HasContinousState = true, SingleWeekDaySetup = true },
+            new SchedulerCategory { Key = SchedulerDataCategory.Scene.ToString(), ReferenceType = typeof(ScenarioName), IntervalValueType = typeof(Scene), SingleWeekDaySetup = true },
+            new SchedulerCategory { Key = SchedulerDataCategory.Channel.ToString(), ReferenceType = typeof(Channel), IntervalValueType = typeof(ChannelValue), GroupWeekDaySetup = true },
+        };
         private readonly Dictionary<string, SchedulerCategoryControl> _categoryControls = new Dictionary<string, SchedulerCategoryControl>();
         private readonly Dictionary<string, StackPanel> _intervalPanels = new Dictionary<string, StackPanel>();
         private ObservableCollection<SchedulerScenario> _scenarios = new ObservableCollection<SchedulerScenario>();
@@ -27,18 +37,10 @@ namespace CTEdit.Controls
 
         public SchedulerConfigurator()
         {
-            InitializeComponent();
-
-            // The category controls look the configurator up through the workspace when they are
-            // loaded, so it is registered before any of them exists.
+            // The scheduler parts look the configurator up through the workspace, so it is
+            // registered before any of them exists.
             SchedulerWorkspace.Instance.ControlReference = this;
-
-            _categoryDefinitions = new List<SchedulerCategory>
-            {
-                new SchedulerCategory { Key = SchedulerDataCategory.Heating.ToString(), ReferenceType = typeof(ScenarioName), IntervalValueType = typeof(Temperature), HasPresence = true, HasContinousState = true, SingleWeekDaySetup = true },
-                new SchedulerCategory { Key = SchedulerDataCategory.Scene.ToString(), ReferenceType = typeof(ScenarioName), IntervalValueType = typeof(Scene), SingleWeekDaySetup = true },
-                new SchedulerCategory { Key = SchedulerDataCategory.Channel.ToString(), ReferenceType = typeof(Channel), IntervalValueType = typeof(ChannelValue), GroupWeekDaySetup = true },
-            };
+            InitializeComponent();
 
             foreach (SchedulerCategory category in _categoryDefinitions)
             {

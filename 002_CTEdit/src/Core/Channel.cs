@@ -296,7 +296,7 @@ namespace CTEdit.Core {
         else if (convertParam)
         {
           //convert signed, include signed and sfloat
-          if (ParameterBaseType.BTSigned.Equals(param.Parameter.ParamType.BaseType) || ParameterBaseType.ptFloatValue.Equals(param.Parameter.ParamType.BaseType))
+          if (ParameterBaseType.BTSigned.Equals(param.Parameter.ParamType.BaseType) || ParameterBaseType.BT2ByteFloat.Equals(param.Parameter.ParamType.BaseType))
           {
             // Only signed and float types are converted, and only when convertParam is true; other
             // types return the raw value.

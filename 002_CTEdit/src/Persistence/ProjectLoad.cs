@@ -608,14 +608,14 @@ namespace CTEdit.Persistence
         {
             switch (transmissionPriority)
             {
-                case XmlAttribTransmissionPriority_tEnum.TransmissionPriority_tEnumeration.Alarm:
-                    return TransmissionPriority.Alarm;
-                case XmlAttribTransmissionPriority_tEnum.TransmissionPriority_tEnumeration.High:
-                    return TransmissionPriority.High;
-                case XmlAttribTransmissionPriority_tEnum.TransmissionPriority_tEnumeration.Low:
-                    return TransmissionPriority.Low;
-                case XmlAttribTransmissionPriority_tEnum.TransmissionPriority_tEnumeration.System:
-                    return TransmissionPriority.System;
+                case XmlAttribTransmissionPriority_tEnum.TransmissionPriority_tEnumeration.etecTPAlarm:
+                    return TransmissionPriority.etecTPAlarm;
+                case XmlAttribTransmissionPriority_tEnum.TransmissionPriority_tEnumeration.etecTPHigh:
+                    return TransmissionPriority.etecTPHigh;
+                case XmlAttribTransmissionPriority_tEnum.TransmissionPriority_tEnumeration.etecTPLow:
+                    return TransmissionPriority.etecTPLow;
+                case XmlAttribTransmissionPriority_tEnum.TransmissionPriority_tEnumeration.etecTPSystem:
+                    return TransmissionPriority.etecTPSystem;
                 default:
                     _log.LogByLine(TraceLevel.Error, $"exception caught");
                     throw new SerializationException("unable to convert transmission priority enum");

@@ -636,10 +636,10 @@ namespace CTEdit.Persistence
       // it can be saved.
       switch (transmissionPriority)
       {
-        case Enumerations.TransmissionPriority.Alarm: return ProjectData.XmlAttribTransmissionPriority_tEnum.TransmissionPriority_tEnumeration.Alarm;
-        case Enumerations.TransmissionPriority.High: return ProjectData.XmlAttribTransmissionPriority_tEnum.TransmissionPriority_tEnumeration.High;
-        case Enumerations.TransmissionPriority.Low: return ProjectData.XmlAttribTransmissionPriority_tEnum.TransmissionPriority_tEnumeration.Low;
-        case Enumerations.TransmissionPriority.System: return ProjectData.XmlAttribTransmissionPriority_tEnum.TransmissionPriority_tEnumeration.System;
+        case Enumerations.TransmissionPriority.etecTPAlarm: return ProjectData.XmlAttribTransmissionPriority_tEnum.TransmissionPriority_tEnumeration.etecTPAlarm;
+        case Enumerations.TransmissionPriority.etecTPHigh: return ProjectData.XmlAttribTransmissionPriority_tEnum.TransmissionPriority_tEnumeration.etecTPHigh;
+        case Enumerations.TransmissionPriority.etecTPLow: return ProjectData.XmlAttribTransmissionPriority_tEnum.TransmissionPriority_tEnumeration.etecTPLow;
+        case Enumerations.TransmissionPriority.etecTPSystem: return ProjectData.XmlAttribTransmissionPriority_tEnum.TransmissionPriority_tEnumeration.etecTPSystem;
         default:
           _log.LogByLine(TraceLevel.Error, "exception caught");
           throw new SerializationException("unable to convert transmission priority enum");

@@ -20,7 +20,7 @@ namespace CTEdit.Tests.ProjectData
         // Reached by reflection as ProjectSave and ProjectLoad do.
         private static object Call(string name, string file, Algorithm algorithm)
         {
-            object checksum = typeof(ChecksumTests).Assembly.CreateInstance("XmlLib.Checksum");
+            object checksum = typeof(CTEdit.Core.Utils).Assembly.CreateInstance("XmlLib.Checksum");
             MethodInfo method = checksum.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static);
             return method.Invoke(checksum, new object[] { file, algorithm });
         }

@@ -216,7 +216,7 @@ namespace CTEdit.GUI.ParameterDialog {
 							else {
 								switch (valueType) {
 									#region TEXTBOX
-									case ParameterBaseType.TextParameter:
+									case ParameterBaseType.BTString:
 										TextBox textControl = new TextBox();
 										Binding bindingText = new Binding( "Value" );
 										bindingText.Source = devParam;
@@ -262,8 +262,8 @@ namespace CTEdit.GUI.ParameterDialog {
 									#endregion TEXTBOX
 
 									#region COMBOBOX
-									case ParameterBaseType.EnumParameter:
-									case ParameterBaseType.NamedParameter:
+									case ParameterBaseType.BTEnum:
+									case ParameterBaseType.BTLongEnum:
 			
 										ComboBox prebuildValuesComboBox = new ComboBox();
 										Binding prebuildValuesBinding = new Binding("Parameter.ParamType.EnumValues");
@@ -341,7 +341,7 @@ namespace CTEdit.GUI.ParameterDialog {
 									#endregion TIME
 				
 									#region SIGNED_NUMERIC
-									case ParameterBaseType.SignedNumberParameter:
+									case ParameterBaseType.BTSigned:
 										CTEdit.Controls.CommonControls.NumericUpDown signedUpDown = CreateSignedUnsignedSpinControl( devParam );
 
 										var signedSp = new StackPanel();
@@ -357,7 +357,7 @@ namespace CTEdit.GUI.ParameterDialog {
 									#endregion SIGNED_NUMERIC
 
 									#region UNSIGNED_NUMERIC
-									case ParameterBaseType.UnsignedNumberParameter:
+									case ParameterBaseType.BTUnsigned:
 										CTEdit.Controls.CommonControls.NumericUpDown unsignedUpDown = CreateSignedUnsignedSpinControl( devParam );
 
 										var unsignedSp = new StackPanel();
@@ -377,7 +377,8 @@ namespace CTEdit.GUI.ParameterDialog {
 									// for floats the number of decimals comes only from a
 									// "DecimalPlaces=" hint.
 									case ParameterBaseType.CalendarDayParameter:
-									case ParameterBaseType.FloatParameter:
+									case ParameterBaseType.BT2ByteFloat:
+									case ParameterBaseType.BT4ByteFloat:
 
 										CTEdit.Controls.CommonControls.NumericUpDown day = CreateSignedUnsignedSpinControl( devParam );
 
