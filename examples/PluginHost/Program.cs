@@ -62,7 +62,11 @@ namespace PluginHost
             if (ui.Join(wpf ? Timeout.Infinite : 20000))
                 Console.WriteLine("ShowModal returned");
             else
-                Console.WriteLine("ShowModal has not returned after 20 s: it stopped in its error box (see the log above for how far it got)");
+            {
+                Console.WriteLine("ShowModal has not returned after 20 s; the log above shows how far it got. Open windows:");
+                foreach (System.Windows.Forms.Form form in System.Windows.Forms.Application.OpenForms)
+                    Console.WriteLine("  {0} \"{1}\"", form.GetType().Name, form.Text);
+            }
             Environment.Exit(0);
         }
 

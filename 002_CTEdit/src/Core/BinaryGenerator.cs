@@ -362,9 +362,12 @@ namespace CTEdit.Core
                    && !(Library.DisplayButtonText(item.Type, out display) && !display);
         }
 
+        /// <summary>
+        /// The preview has no panel to draw the texts, so it always draws them into the pictures.
+        /// </summary>
         private bool TextInBitmap(LayerItem item)
         {
-            return Library.RenderTextInBitmap && ShowsText(item);
+            return (Library.RenderTextInBitmap || mMode == GenerationMode.Preview) && ShowsText(item);
         }
 
         private string GetItemText(LayerItem item, string language)

@@ -232,7 +232,8 @@ namespace CTEdit.Tests.Core
         [Fact]
         public void GeneratePreview_NamesAndDrawsThePicturesOfTheLayersItems()
         {
-            mData.Library.RenderTextInBitmap = true;
+            // The library leaves the texts to the panel (RenderTextInBitmap is off); the preview
+            // draws them anyway.
             BinaryGenerator generator = new BinaryGenerator(mData);
 
             generator.Generate(mSecond, GenerationMode.Preview);

@@ -60,7 +60,6 @@ namespace CTEdit.Tests.Data
             workspace.InitFromUnitTests(false, mDir, mDir, mDir);
             workspace.Culture = new CultureInfo(language);
             DataCollection data = new DataCollection { WorkspaceOptions = workspace };
-            data.Project = new Project(null, workspace);
 
             LibraryLoad loader = new LibraryLoad(data);
             data.Library = new Library(data);
@@ -86,7 +85,7 @@ namespace CTEdit.Tests.Data
                 }
                 catch (TargetInvocationException ex)
                 {
-                    throw new Exception(name + ": " + ex.InnerException, ex.InnerException);
+                    throw new Exception(name + " failed", ex.InnerException);
                 }
             };
 
