@@ -8,7 +8,7 @@ fi
 dotnet build CTEdit.sln -c Release -nologo -v q || exit 1
 runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 xml=$(mktemp)
-xvfb-run -a mono "$runner" tests/CTEdit.Tests/bin/Release/net48/CTEdit.Tests.dll -noshadow -xml "$xml"
+xvfb-run -a mono "$runner" tests/CTEdit.Tests/bin/Release/net48/CTEdit.Tests.dll -noshadow -parallel none -xml "$xml"
 rc=$?
 python3 - "$xml" "$rc" <<'PY'
 import sys, xml.etree.ElementTree as ET

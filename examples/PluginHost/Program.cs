@@ -59,11 +59,11 @@ namespace PluginHost
             ui.SetApartmentState(ApartmentState.STA);
             ui.IsBackground = true;
             ui.Start();
-            if (ui.Join(wpf ? Timeout.Infinite : 20000))
+            if (ui.Join(wpf ? Timeout.Infinite : 10000))
                 Console.WriteLine("ShowModal returned");
             else
             {
-                Console.WriteLine("ShowModal has not returned after 20 s; the log above shows how far it got. Open windows:");
+                Console.WriteLine("ShowModal has not returned after 10 s; the log above shows how far it got. Open windows:");
                 foreach (System.Windows.Forms.Form form in System.Windows.Forms.Application.OpenForms)
                     Console.WriteLine("  {0} \"{1}\"", form.GetType().Name, form.Text);
             }

@@ -42,58 +42,51 @@ namespace CTEdit.Tests.Core
             mWorkspace.AttachSkin(mData.Project, mData.Library, mData.Project.ActiveSkinName);
         }
 
-        public void Dispose()
-        {
-            Directory.Delete(mDir, true);
-        }
+        public void Dispose() => Directory.Delete(mDir, true);
 
         /// <summary>
-        /// LibraryLoad.Load without its WPF resource lookup.
+        /// LibraryLoad.Load without its WPF resource lookup: its private steps in its order.
         /// </summary>
         private void LoadLibrary()
         {
             LibraryLoad loader = new LibraryLoad(mData);
-            mData.Library = new Library(mData);
+            Library lib = mData.Library = new Library(mData);
             XmlDocument doc = new XmlDocument();
             doc.Load(LibraryDataTests.WpfResource("library.xml"));
             FieldInfo nsField = typeof(LibraryLoad).GetField("nsmgr", BindingFlags.NonPublic | BindingFlags.Static);
-            if (nsField.GetValue(null) == null)
-            {
-                XmlNamespaceManager ns = new XmlNamespaceManager(doc.NameTable);
-                ns.AddNamespace("rc", "http://rcedit/Library.xsd");
-                nsField.SetValue(null, ns);
-            }
-            XmlNamespaceManager nsmgr = (XmlNamespaceManager)nsField.GetValue(null);
-            Func<string, XmlNodeList> nodes = path => doc.SelectNodes("/rc:Doc/rc:Library/" + path, nsmgr);
-            Func<string, XmlNode> node = path => doc.SelectSingleNode("/rc:Doc/" + path, nsmgr);
-            Action<string, object[]> step = (name, args) => typeof(LibraryLoad).GetMethods(Private)
+            XmlNamespaceManager ns = (XmlNamespaceManager)nsField.GetValue(null) ?? new XmlNamespaceManager(doc.NameTable);
+            ns.AddNamespace("rc", "http://rcedit/Library.xsd");
+            nsField.SetValue(null, ns);
+            Func<string, XmlNodeList> nodes = path => doc.SelectNodes("/rc:Doc/rc:Library/" + path, ns);
+            Func<string, XmlNode> node = path => doc.SelectSingleNode("/rc:Doc/" + path, ns);
+            void Step(string name, params object[] args) => typeof(LibraryLoad).GetMethods(Private)
                 .Single(m => m.Name == name && m.GetParameters().Length == args.Length).Invoke(loader, args);
 
-            step("LoadSkins", new object[] { Path.Combine(mDir, "Skins") });
+            Step("LoadSkins", Path.Combine(mDir, "Skins"));
             loader.LoadETSDEvice();
-            step("LoadVersion", new object[] { node("rc:Fileinfo/rc:Version") });
-            step("LoadParameterTypes", new object[] { nodes("rc:ParameterTypes/rc:ParameterType") });
-            step("LoadFunctionTypes", new object[] { nodes("rc:FunctionTypes/rc:FunctionType") });
-            step("LoadFunctions", new object[] { nodes("rc:Functions/rc:Function"), mData.Library.Functions });
-            step("LoadFunctionValues", new object[] { nodes("rc:FunctionValues/rc:FunctionType") });
-            step("LoadChannels", new object[] { nodes("rc:Functions/rc:Channel") });
-            step("LoadFunctions", new object[] { nodes("rc:Functions/rc:Scene/rc:Function"), mData.Library.SceneGenericFunctions });
-            step("LoadControlTypes", new object[] { nodes("rc:Controls/rc:ControlTypes/rc:ControlType") });
-            step("LoadOutputOptions", new object[] { node("rc:Library/rc:Output") });
-            step("LoadOutputParameters", new object[] { nodes("rc:Output/rc:OutputParametersMapping/rc:FunctionType") });
-            step("LoadDefaultFirmware", new object[0]);
-            step("LoadLayoutSettings", new object[] { doc });
-            step("LoadLayerTemplates", new object[] { nodes("rc:LayerTemplates/rc:LayerTemplate") });
-            step("LoadControlLayers", new object[] { nodes("rc:ControlLayers/rc:ControlLayer") });
-            step("LoadWeatherDisplayMode", new object[] { nodes("rc:WeatherSetup/rc:DisplayModes/rc:DisplayMode") });
-            step("LoadWeatherDisplayInfo", new object[] { nodes("rc:WeatherSetup/rc:DisplayInfo/rc:WeatherInfo") });
-            step("LoadHeatingModesDependency", new object[] { node("rc:Library/rc:HeatingModes/rc:Dependency") });
-            step("LoadHeatingModes", new object[] { nodes("rc:HeatingModes/rc:HeatingMode") });
-            step("LoadGUIDVersioning", new object[] { node("rc:Library/rc:GUIDVersioning") });
-            step("LoadFeatureDependencies", new object[] { nodes("rc:DeviceFeatures/rc:FeatureDependency") });
-            step("LoadPreviewSettings", new object[] { nodes("rc:Layout/rc:PreviewDynamicText/rc:Preview") });
-            mData.Library.FindSmallestButtonWidth();
-            mData.Library.IsLoaded = true;
+            Step("LoadVersion", node("rc:Fileinfo/rc:Version"));
+            Step("LoadParameterTypes", nodes("rc:ParameterTypes/rc:ParameterType"));
+            Step("LoadFunctionTypes", nodes("rc:FunctionTypes/rc:FunctionType"));
+            Step("LoadFunctions", nodes("rc:Functions/rc:Function"), lib.Functions);
+            Step("LoadFunctionValues", nodes("rc:FunctionValues/rc:FunctionType"));
+            Step("LoadChannels", nodes("rc:Functions/rc:Channel"));
+            Step("LoadFunctions", nodes("rc:Functions/rc:Scene/rc:Function"), lib.SceneGenericFunctions);
+            Step("LoadControlTypes", nodes("rc:Controls/rc:ControlTypes/rc:ControlType"));
+            Step("LoadOutputOptions", node("rc:Library/rc:Output"));
+            Step("LoadOutputParameters", nodes("rc:Output/rc:OutputParametersMapping/rc:FunctionType"));
+            Step("LoadDefaultFirmware");
+            Step("LoadLayoutSettings", doc);
+            Step("LoadLayerTemplates", nodes("rc:LayerTemplates/rc:LayerTemplate"));
+            Step("LoadControlLayers", nodes("rc:ControlLayers/rc:ControlLayer"));
+            Step("LoadWeatherDisplayMode", nodes("rc:WeatherSetup/rc:DisplayModes/rc:DisplayMode"));
+            Step("LoadWeatherDisplayInfo", nodes("rc:WeatherSetup/rc:DisplayInfo/rc:WeatherInfo"));
+            Step("LoadHeatingModesDependency", node("rc:Library/rc:HeatingModes/rc:Dependency"));
+            Step("LoadHeatingModes", nodes("rc:HeatingModes/rc:HeatingMode"));
+            Step("LoadGUIDVersioning", node("rc:Library/rc:GUIDVersioning"));
+            Step("LoadFeatureDependencies", nodes("rc:DeviceFeatures/rc:FeatureDependency"));
+            Step("LoadPreviewSettings", nodes("rc:Layout/rc:PreviewDynamicText/rc:Preview"));
+            lib.FindSmallestButtonWidth();
+            lib.IsLoaded = true;
         }
 
         /// <summary>
@@ -104,19 +97,142 @@ namespace CTEdit.Tests.Core
             Project project = mData.Project = new Project(mData.Library, mWorkspace);
             project.Init();
             if (project.Languages.Count == 0)
-            {
                 project.Languages.Add(mWorkspace.GetDefaultLanguage(project));
-            }
             foreach (ChannelDefinition cds in mData.Library.Channels)
-            {
                 project.Channels.Add(new Channel(project, mData.Library) { Key = cds.Key, Definition = cds });
-            }
             Layer newLayer = (Layer)mData.Library.GetTemplateLayer("Home").Clone();
             newLayer.Type = LayerType.TopLayer;
             newLayer.LayerGuiPosition = 0;
             project.Layers.Add(newLayer);
             project.ReassignTargetLayer();
-            project.SyncronyzeDependencyParameters();
+            typeof(Project).GetMethod("SyncronyzeDependencyParameters", Private).Invoke(project, null);
+        }
+
+        /// <summary>
+        /// A channel named in two languages, a page text, a scene, two scheduler scenarios (a
+        /// channel's and a named one with the scene) and an ETS parameter, saved to a file.
+        /// </summary>
+        private string SaveProject()
+        {
+            Project project = mData.Project;
+            Language first = project.Languages[0], second = new Language(first.Id == "de" ? "fr" : "de", true) { Index = 1 };
+            project.Languages.Add(second);
+            Channel light = project.Channels[0];
+            light.Value = "1";
+            light.IsActive = true;
+            Scene scene = new Scene("0", project, mData.Library);
+            project.ActiveLanguage = second.Id;
+            light.Name = "Decke";
+            project.ActiveLanguage = first.Id;
+            light.Name = "Ceiling";
+            project.Layers[0].GetItem("Title").Text = "Living room";
+            scene.Name = "Evening";
+            ChannelValue on = new ChannelValue(project, mData.Library) { ChannelKey = light.Key, IsUsed = true };
+            on.FunctionValues.Add(new ChannelFunctionValue { FunctionKey = "Ch1Switch", Val = "1" });
+            scene.Channels.Add(on);
+            project.Scenes.Add(scene);
+            SchedulerScenario channelScenario = new SchedulerScenario { Category = "Channel", Reference = light, Presence = true };
+            channelScenario.Period.MondayActive = true;
+            channelScenario.Intervals.Add(new SchedulerInterval(new TimeSpan(6, 30, 0), new TimeSpan(8, 0, 0), on.Clone()));
+            SchedulerScenario sceneScenario = new SchedulerScenario { Category = "Scene", Reference = new ScenarioName { Name = "Week" } };
+            sceneScenario.Period.FridayActive = true;
+            sceneScenario.Intervals.Add(new SchedulerInterval(new TimeSpan(18, 0, 0), new TimeSpan(23, 0, 0), scene));
+            project.SchedulerData.Scenarios.Add(channelScenario);
+            project.SchedulerData.Scenarios.Add(sceneScenario);
+            mData.Library.ETSDevice.SetParameterValue("5", "60");   // Brightness, default 80
+
+            string file = Path.Combine(mDir, "saved", "Project.ctp");
+            new ProjectSave().SaveToXml(mData, file, null);
+            return file;
+        }
+
+        /// <summary>
+        /// LoadFromXml after its checksum check: the file read into ConTouch, LoadContouch and
+        /// ProjectSetup, whose SyncConfigEncoder step holds a WPF message box that Mono cannot
+        /// compile; every step of ProjectSetup before it has run on the project returned.
+        /// </summary>
+        private Project LoadUpToSyncConfigEncoder(string file)
+        {
+            ProjectLoad loader = new ProjectLoad(new DataCollection { WorkspaceOptions = mWorkspace, Library = mData.Library });
+            typeof(ProjectLoad).GetProperty("LoadType").SetValue(loader, ProjectLoad.ProjectLoadType.LoadFromExternalProjectFile);
+            Project project = new Project(mData.Library, mWorkspace);
+            XmlDocument xml = new XmlDocument();
+            xml.Load(file);
+            CTEdit.ProjectData.ConTouch ct = new CTEdit.ProjectData.ConTouch();
+            ct.Load(xml.DocumentElement);
+            Func<string, object[], object> call = (name, args) => typeof(ProjectLoad).GetMethod(name, Private).Invoke(loader, args);
+            call("LoadContouch", new object[] { project, ct, null });
+            Assert.True(StopsForWpf(() => call("ProjectSetup", new object[] { file, project })));
+            return project;
+        }
+
+        /// <summary>
+        /// Runs to the end, or where WPF is missing, stops for it.
+        /// </summary>
+        private static bool StopsForWpf(Action action)
+        {
+            Exception e = Record.Exception(action);
+            return e == null || (e.InnerException ?? e).Message.Contains("PresentationFramework");
+        }
+
+        [Fact]
+        public void SaveToXml_ThenLoadFromXmlUpToSyncConfigEncoderWhichNeedsWpf_GivesBackChannelsLanguagesPagesScenesSchedulerAndEtsParameters()
+        {
+            string file = SaveProject();
+            Assert.False(mData.Project.Modifiers.Modified);
+            mData.Library.ETSDevice.SetParameterValue("5", "80");
+
+            Project loaded = LoadUpToSyncConfigEncoder(file);
+
+            Assert.Equal(file, loaded.FileName);
+            Assert.Equal("classic", loaded.ActiveSkinName);
+            string first = mData.Project.Languages[0].Id, second = mData.Project.Languages[1].Id;
+            Assert.Equal(new[] { first + ":0", second + ":1" }, loaded.Languages.Select(l => l.Id + ":" + l.Index));
+            Assert.Equal(new[] { "Channel_1", "Channel_2" }, loaded.Channels.Select(c => c.Key));
+            Channel light = loaded.Channels[0];
+            Assert.Equal(("1", true, "Ceiling", "Decke"), (light.Value, light.IsActive.Value, light.GetName(first), light.GetName(second)));
+            Assert.Same(loaded.Languages[1], light.Names.GetItem(second).Language);
+            Assert.Same(mData.Library.Channels[0], light.Definition);
+
+            Layer home = loaded.Layers.Single();
+            Assert.Equal((LayerType.TopLayer, "Home"), (home.Type, home.LayerTemplate));
+            Assert.Equal("Living room", home.GetItem("Title").Texts.GetString(first));
+            Assert.Same(mData.Library.GetFunction("GotoNext"), home.GetItem("Next").Function);
+
+            Scene scene = loaded.Scenes.Single();
+            ChannelValue on = scene.Channels.Single();
+            Assert.Equal(("Evening", "Channel_1", true), (scene.Name, on.ChannelKey, on.IsUsed));
+            Assert.Equal("1", on.FunctionValues.Single(v => v.FunctionKey == "Ch1Switch").Val);
+
+            SchedulerScenario channelScenario = loaded.SchedulerData.Scenarios[0], sceneScenario = loaded.SchedulerData.Scenarios[1];
+            Assert.Same(light, channelScenario.Reference);
+            Assert.Equal((true, true, false), (channelScenario.Presence, channelScenario.Period.MondayActive, channelScenario.Period.FridayActive));
+            SchedulerInterval morning = channelScenario.Intervals.Single();
+            Assert.Equal((new TimeSpan(6, 30, 0), new TimeSpan(8, 0, 0)), (morning.Start, morning.End));
+            Assert.Equal("1", ((ChannelValue)morning.Value).FunctionValues.Single().Val);
+            Assert.Equal("Week", ((ScenarioName)sceneScenario.Reference).Name);
+            Assert.True(sceneScenario.Period.FridayActive);
+            Assert.Same(scene, sceneScenario.Intervals.Single().Value);
+
+            Assert.Equal("60", loaded.ETSParameters2Save.Single(p => p.Name == "Brightness").Value);
+            Assert.Equal("60", mData.Library.ETSDevice.DeviceParameters["5"].Value);
+        }
+
+        [Fact]
+        public void LoadFromXml_FileAlteredAfterSaving_FailsTheChecksumWithTheContentError()
+        {
+            string file = SaveProject();
+            byte[] original = File.ReadAllBytes(file);
+            File.WriteAllText(file, File.ReadAllText(file).Replace("Ceiling", "Ceilinh"));
+            DataCollection opened = new DataCollection { WorkspaceOptions = mWorkspace, Library = mData.Library };
+
+            Exception ex = Assert.Throws<Exception>(() => new ProjectLoad(opened).LoadFromXml(file, null));
+
+            Assert.Equal(new ResourceManager("CTEdit.Properties.Resources", typeof(ProjectLoad).Assembly).GetString("LoadErrorFileContentError"), ex.Message);
+            Assert.Null(opened.Project);
+            // Put back, the file passes the check and loads up to the step that needs WPF.
+            File.WriteAllBytes(file, original);
+            Assert.True(StopsForWpf(() => new ProjectLoad(opened).LoadFromXml(file, null)));
         }
     }
 }

@@ -61,8 +61,8 @@ namespace CTEdit.Tests.Data
             Assert.False(en.DeviceParameters["3"].Visible);
             Assert.All(en.DeviceParameters.Values, p => Assert.True(p.Target == "ets" || p.Target == "sdcard" || p.Target == "ets/sdcard", p.Key));
 
-            Assert.Equal(14, en.DeviceCommunicationObjects.Count);
-            Assert.Equal(Enumerable.Range(1, 14).Select(n => (short)n), en.DeviceCommunicationObjects.Values.Select(c => c.Number));
+            // Numbered by the panel's object positions 0..12.
+            Assert.Equal(Enumerable.Range(0, 13).Select(n => (short)n), en.DeviceCommunicationObjects.Values.Select(c => c.Number));
             Assert.Equal("Outdoor temperature", en.DeviceCommunicationObjects["CO_OutdoorTemperature"].Function);
         }
 

@@ -135,19 +135,27 @@ namespace CTEdit.Tests.Data
             Assert.Equal("1", switchLight.ChannelDependency.Value);
             Assert.Equal("{0} on/off", switchLight.NameFormat);
             Assert.True(switchLight.CanBeUsedInScene());
-            Assert.Equal(7, switchLight.GetBCUComObject("ReadComObj").Number);
+            Assert.Equal(6, switchLight.GetBCUComObject("ReadComObj").Number);
             Assert.Equal("213", ch2.Functions[4].ParameterDependency.ParameterKey);
             Assert.Same(switchLight, lib.GetFunction("Ch2Switch"));
             Assert.Equal(new[] { "SceneCall", "SceneSave" }, lib.SceneGenericFunctions.Select(f => f.Key).ToArray());
             Assert.NotNull(lib.SceneGenericFunctions[0].GetParameter("SzeneID0"));
 
-            Assert.Equal(2, lib.FunctionValues.Count);
+            Assert.Equal(new[] { "SwitchLight", "PositionShutterOrLamelle", "Clock", "Weather" }, lib.FunctionValues.Select(v => v.FunctionKey).ToArray());
+            Assert.Equal(new[] { "Off", "On" }, lib.GetFunctionValueFormat("SwitchLight").ListValues.Select(v => v.Name).ToArray());
+            Assert.Equal(100, lib.GetFunctionValueFormat("PositionShutterOrLamelle").Max);
             Assert.Equal("Navigation", lib.GetControlType(lib.GetFunction("GotoHome")).Name);
             Assert.Equal("Button", lib.GetControlType(switchLight).Name);
             Assert.Equal(IconConverter.ControlType.DynamicText, lib.GetControlType(lib.GetFunction("Clock")).ID);
             Assert.True(lib.ProjectOutputOptions.MultiLanguage);
             Assert.Equal("TravelTime", lib.OutputParameters["OpenShutterOrLamelle"][0].Source);
             Assert.NotNull(lib.DefaultFirmware);
+            // comobj.bin takes entry n of the shipped definition from project object n (one per BCU number).
+            XmlDocument def = new XmlDocument();
+            def.Load(WpfResource("communicationobjectsdef.xml"));
+            int objects = lib.Functions.Concat(lib.SceneGenericFunctions).Concat(lib.Channels.SelectMany(c => c.Functions))
+                .SelectMany(f => f.BCUComObjects).Max(o => o.Number) + 1;
+            Assert.Equal(objects, def.SelectNodes("/CommunicationObjects/CommunicationObject").Count);
 
             Assert.True(lib.RenderTextInBitmap);
             Assert.Equal(new[] { "Button", "Text" }, lib.FontMapping.Select(f => f.Key).ToArray());
