@@ -125,7 +125,13 @@ namespace CTEdit.Controls
 
         public SchedulerCategory GetSchedulerCategory(string key)
         {
-            return _categoryDefinitions.FirstOrDefault(category => category.Key == key);
+            SchedulerCategory found = _categoryDefinitions.FirstOrDefault(category => category.Key == key);
+            // A category takes its template for new scenarios from the setup file the first time it is asked for.
+            if (found != null && found.TemplateNewScenario == null)
+            {
+                found.TemplateNewScenario = SchedulerDefaultSetup.Instance.GetTemplateFromSetupFile(key);
+            }
+            return found;
         }
 
         public SchedulerCategoryControl GetControlForKey(string key)
