@@ -1,5 +1,7 @@
 #!/usr/bin/env bash
 # Builds the solution and runs every test under Mono; ends with "N passed, N failed".
+# Each test class runs in a process of its own: under Mono, once a path has tried to load a WPF type,
+# every class that holds such a field stays unloadable in that process (see README).
 set -uo pipefail
 cd "$(dirname "$0")/.."
 if ! command -v mono >/dev/null || ! command -v xvfb-run >/dev/null || ! command -v xauth >/dev/null; then
@@ -7,16 +9,24 @@ if ! command -v mono >/dev/null || ! command -v xvfb-run >/dev/null || ! command
 fi
 dotnet build CTEdit.sln -c Release -nologo -v q || exit 1
 runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
-xml=$(mktemp)
-xvfb-run -a mono "$runner" tests/CTEdit.Tests/bin/Release/net48/CTEdit.Tests.dll -noshadow -parallel none -xml "$xml"
-rc=$?
-python3 - "$xml" "$rc" <<'PY'
-import sys, xml.etree.ElementTree as ET
-try:
-    a = ET.parse(sys.argv[1]).getroot().find('assembly')
-    p, f = int(a.get('passed')), int(a.get('failed')) + int(a.get('errors', '0'))
-except Exception:
-    p, f = 0, 1
+out=$(mktemp -d)
+rc=0
+for class in $(grep -rlE '\[Fact\]' tests/CTEdit.Tests --include=*.cs | sort | while read -r f; do
+    ns=$(grep -oP '^\s*namespace\s+\K[\w.]+' "$f" | head -1)
+    grep -oP '\bclass\s+\K\w+Tests\b' "$f" | sed "s/^/$ns./"; done); do
+  xvfb-run -a mono "$runner" tests/CTEdit.Tests/bin/Release/net48/CTEdit.Tests.dll -noshadow -parallel none \
+    -class "$class" -xml "$out/$class.xml" || rc=1
+done
+python3 - "$out" "$rc" <<'PY'
+import sys, glob, xml.etree.ElementTree as ET
+p = f = 0
+files = glob.glob(sys.argv[1] + '/*.xml')
+for name in files:
+    try:
+        a = ET.parse(name).getroot().find('assembly')
+        p += int(a.get('passed')); f += int(a.get('failed')) + int(a.get('errors', '0'))
+    except Exception:
+        f += 1
 print(f'{p} passed, {f} failed')
 sys.exit(0 if f == 0 and p > 0 and sys.argv[2] == '0' else 1)
 PY
