@@ -1543,7 +1543,7 @@ namespace CTEdit.Core
             if (param == null)
             {
                 bool isModifiable = false;
-                if (devParam.Parameter.ParamType.BaseType.Equals(ParameterBaseType.BTEnum)
+                if (devParam.Parameter.ParamType.BaseType.Equals(ParameterBaseType.ptMultilingual)
                     || devParam.Parameter.ParamType.BaseType.Equals(ParameterBaseType.Pointer))
                 {
                     if (!devParam.Name.Equals(mLibrary.VersioningETSParamName))
@@ -1825,7 +1825,7 @@ namespace CTEdit.Core
 
             foreach (KeyValuePair<string, DeviceParameter> param in sortedDevParams)
             {
-                if (param.Value.Parameter.ParamType.BaseType.Equals(ParameterBaseType.BTEnum)
+                if (param.Value.Parameter.ParamType.BaseType.Equals(ParameterBaseType.ptMultilingual)
                     || param.Value.Parameter.ParamType.BaseType.Equals(ParameterBaseType.Pointer))
                 {
                     ETSParameter newParam = this.GetEtsParameter(param.Value);

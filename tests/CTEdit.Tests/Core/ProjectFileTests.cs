@@ -216,6 +216,7 @@ namespace CTEdit.Tests.Core
 
             Assert.Equal("60", loaded.ETSParameters2Save.Single(p => p.Name == "Brightness").Value);
             Assert.Equal("60", mData.Library.ETSDevice.DeviceParameters["5"].Value);
+            Assert.Equal("1", mData.Library.ETSDevice.DeviceParameters["4"].Value);   // an enumeration keeps its value too
         }
 
         [Fact]
