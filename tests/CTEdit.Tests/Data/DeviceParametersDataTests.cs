@@ -40,7 +40,7 @@ namespace CTEdit.Tests.Data
             RCEditDeviceAdapter en = Load("en");
             RCEditDeviceAdapter de = Load("de");
 
-            Assert.Equal("Contouch", en.Key);
+            Assert.Equal("RoomController", en.Key);
             Assert.Equal(new[] { "General", "Heating", "Channel_1", "Channel_2" }, en.TopParameters.Select(p => p.Name).ToArray());
             Assert.Equal(new[] { "Allgemein", "Heizung", "Kanal 1", "Kanal 2" }, de.TopParameters.Select(p => p.Description).ToArray());
 
