@@ -35,7 +35,7 @@ namespace CTEdit.Tests.Core
             mWorkspace.InitFromUnitTests(false, mDir, mDir, mDir);
             mWorkspace.Culture = new CultureInfo("en");
             mData = new DataCollection { WorkspaceOptions = mWorkspace };
-            LoadLibrary();
+            CTEdit.Tests.Data.LibraryDataTests.LoadLibrary(mData, mDir);
             Dictionary<string, Skin> skins = (Dictionary<string, Skin>)typeof(WorkspaceOptions).GetField("mLoadedSkins", Private).GetValue(mWorkspace);
             skins.Add("classic", new Skin(mData.Library, mWorkspace, "classic", null, mWorkspace.GetSkinWorkingBaseDir()));
             InitNewProject();
@@ -43,51 +43,6 @@ namespace CTEdit.Tests.Core
         }
 
         public void Dispose() => Directory.Delete(mDir, true);
-
-        /// <summary>
-        /// LibraryLoad.Load without its WPF resource lookup: its private steps in its order.
-        /// </summary>
-        private void LoadLibrary()
-        {
-            LibraryLoad loader = new LibraryLoad(mData);
-            Library lib = mData.Library = new Library(mData);
-            XmlDocument doc = new XmlDocument();
-            doc.Load(LibraryDataTests.WpfResource("library.xml"));
-            FieldInfo nsField = typeof(LibraryLoad).GetField("nsmgr", BindingFlags.NonPublic | BindingFlags.Static);
-            XmlNamespaceManager ns = (XmlNamespaceManager)nsField.GetValue(null) ?? new XmlNamespaceManager(doc.NameTable);
-            ns.AddNamespace("rc", "http://rcedit/Library.xsd");
-            nsField.SetValue(null, ns);
-            Func<string, XmlNodeList> nodes = path => doc.SelectNodes("/rc:Doc/rc:Library/" + path, ns);
-            Func<string, XmlNode> node = path => doc.SelectSingleNode("/rc:Doc/" + path, ns);
-            void Step(string name, params object[] args) => typeof(LibraryLoad).GetMethods(Private)
-                .Single(m => m.Name == name && m.GetParameters().Length == args.Length).Invoke(loader, args);
-
-            Step("LoadSkins", Path.Combine(mDir, "Skins"));
-            loader.LoadETSDEvice();
-            Step("LoadVersion", node("rc:Fileinfo/rc:Version"));
-            Step("LoadParameterTypes", nodes("rc:ParameterTypes/rc:ParameterType"));
-            Step("LoadFunctionTypes", nodes("rc:FunctionTypes/rc:FunctionType"));
-            Step("LoadFunctions", nodes("rc:Functions/rc:Function"), lib.Functions);
-            Step("LoadFunctionValues", nodes("rc:FunctionValues/rc:FunctionType"));
-            Step("LoadChannels", nodes("rc:Functions/rc:Channel"));
-            Step("LoadFunctions", nodes("rc:Functions/rc:Scene/rc:Function"), lib.SceneGenericFunctions);
-            Step("LoadControlTypes", nodes("rc:Controls/rc:ControlTypes/rc:ControlType"));
-            Step("LoadOutputOptions", node("rc:Library/rc:Output"));
-            Step("LoadOutputParameters", nodes("rc:Output/rc:OutputParametersMapping/rc:FunctionType"));
-            Step("LoadDefaultFirmware");
-            Step("LoadLayoutSettings", doc);
-            Step("LoadLayerTemplates", nodes("rc:LayerTemplates/rc:LayerTemplate"));
-            Step("LoadControlLayers", nodes("rc:ControlLayers/rc:ControlLayer"));
-            Step("LoadWeatherDisplayMode", nodes("rc:WeatherSetup/rc:DisplayModes/rc:DisplayMode"));
-            Step("LoadWeatherDisplayInfo", nodes("rc:WeatherSetup/rc:DisplayInfo/rc:WeatherInfo"));
-            Step("LoadHeatingModesDependency", node("rc:Library/rc:HeatingModes/rc:Dependency"));
-            Step("LoadHeatingModes", nodes("rc:HeatingModes/rc:HeatingMode"));
-            Step("LoadGUIDVersioning", node("rc:Library/rc:GUIDVersioning"));
-            Step("LoadFeatureDependencies", nodes("rc:DeviceFeatures/rc:FeatureDependency"));
-            Step("LoadPreviewSettings", nodes("rc:Layout/rc:PreviewDynamicText/rc:Preview"));
-            lib.FindSmallestButtonWidth();
-            lib.IsLoaded = true;
-        }
 
         /// <summary>
         /// RoomControllerEditor.InitNewProject.

@@ -60,10 +60,17 @@ namespace CTEdit.Tests.Data
             workspace.InitFromUnitTests(false, mDir, mDir, mDir);
             workspace.Culture = new CultureInfo(language);
             DataCollection data = new DataCollection { WorkspaceOptions = workspace };
+            LoadLibrary(data, mDir);
+            return data;
+        }
 
+        /// <summary>
+        /// LibraryLoad.Load after its WPF resource lookup: its private steps in its order.
+        /// </summary>
+        internal static void LoadLibrary(DataCollection data, string basePath)
+        {
             LibraryLoad loader = new LibraryLoad(data);
             data.Library = new Library(data);
-            loader.LoadETSDEvice();
 
             XmlDocument libdoc = new XmlDocument();
             libdoc.Load(WpfResource("library.xml"));
@@ -89,6 +96,8 @@ namespace CTEdit.Tests.Data
                 }
             };
 
+            step("LoadSkins", new object[] { Path.Combine(basePath, "Skins") });
+            loader.LoadETSDEvice();
             step("LoadVersion", new object[] { node("rc:Fileinfo/rc:Version") });
             step("LoadParameterTypes", new object[] { nodes("rc:ParameterTypes/rc:ParameterType") });
             step("LoadFunctionTypes", new object[] { nodes("rc:FunctionTypes/rc:FunctionType") });
@@ -111,7 +120,7 @@ namespace CTEdit.Tests.Data
             step("LoadFeatureDependencies", new object[] { nodes("rc:DeviceFeatures/rc:FeatureDependency") });
             step("LoadPreviewSettings", new object[] { nodes("rc:Layout/rc:PreviewDynamicText/rc:Preview") });
             data.Library.FindSmallestButtonWidth();
-            return data;
+            data.Library.IsLoaded = true;
         }
 
         [Fact]
