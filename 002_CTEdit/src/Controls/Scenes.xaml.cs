@@ -62,7 +62,8 @@ namespace CTEdit.Controls
 
             if (!classHandlerRegistered)
             {
-                EventManager.RegisterClassHandler(typeof(LabelPresenter), ContextMenuOpeningEvent, new ContextMenuEventHandler(OnHeaderContextMenuOpening));
+                // A class handler sees the labels of every grid: only this control's grid gets the scene menu.
+                EventManager.RegisterClassHandler(typeof(LabelPresenter), ContextMenuOpeningEvent, new ContextMenuEventHandler((s, e) => { if (mGrid.IsAncestorOf((DependencyObject)s)) OnHeaderContextMenuOpening(s, e); }));
                 classHandlerRegistered = true;
             }
 

@@ -59,13 +59,14 @@ namespace Infragistics.Windows.DataPresenter
     /// <summary>
     /// Shows one cell: a value that is an element is shown as it is, an editable value gets the
     /// field's editor, anything else is shown as content. Its DataContext is the record, so cell
-    /// templates can bind to DataItem. Clicking it or moving focus into it activates the cell.
+    /// templates can bind to DataItem. Clicking it or moving focus to it or within it activates the cell.
     /// </summary>
     public class CellValuePresenter : DataItemPresenter
     {
         static CellValuePresenter()
         {
             FocusVisualStyleProperty.OverrideMetadata(typeof(CellValuePresenter), new FrameworkPropertyMetadata(null));
+            EventManager.RegisterClassHandler(typeof(CellValuePresenter), Keyboard.GotKeyboardFocusEvent, new KeyboardFocusChangedEventHandler(OnGotFocusWithin), true);
         }
 
         internal CellValuePresenter(Cell cell)
@@ -164,11 +165,13 @@ namespace Infragistics.Windows.DataPresenter
             Cell.Record.Grid.OnCellClicked(Cell);
         }
 
-        protected override void OnIsKeyboardFocusWithinChanged(DependencyPropertyChangedEventArgs e)
+        /// <summary>Focus moving to the cell or into it (also from the cell to its editor, after the
+        /// grid's PreviewGotKeyboardFocus handlers have run) activates the cell.</summary>
+        private static void OnGotFocusWithin(object sender, KeyboardFocusChangedEventArgs e)
         {
-            base.OnIsKeyboardFocusWithinChanged(e);
-            if ((bool)e.NewValue && Cell.Presenter == this)
-                Cell.Record.Grid.ActiveCell = Cell;
+            CellValuePresenter presenter = (CellValuePresenter)sender;
+            if (presenter.Cell.Presenter == presenter)
+                presenter.Cell.Record.Grid.ActiveCell = presenter.Cell;
         }
     }
 }
