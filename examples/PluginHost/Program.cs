@@ -29,10 +29,12 @@ namespace PluginHost
                 Project = new EIBA.EBD.DOMWrapper.Project(),
                 RoomName = "Kitchen",
             };
-            device.DeviceParameters.Add(new EIBA.EBD.DOMWrapper.DeviceParameter("P-1", "Display brightness", new Parameter(EtecBaseType.etsUnsigned, false), 80));
-            device.DeviceParameters.Add(new EIBA.EBD.DOMWrapper.DeviceParameter("P-2", "Device name", new Parameter(EtecBaseType.etsText, false), "Kitchen"));
-            device.CommunicationObjects.Add(new DeviceCommunicationObject(device, "O-0", 0, "Light on/off"));
-            device.CommunicationObjects.Add(new DeviceCommunicationObject(device, "O-1", 1, "Room temperature"));
+            // Keys of the editor's device description (Resources/LibraryParametersContouch.xml).
+            device.DeviceParameters.Add(new EIBA.EBD.DOMWrapper.DeviceParameter("2", "ConfigID", new Parameter(EtecBaseType.etsText, false), "00000000000000000000000000000000"));
+            device.DeviceParameters.Add(new EIBA.EBD.DOMWrapper.DeviceParameter("4", "WeatherStation", new Parameter(EtecBaseType.etsEnum, false), 1));
+            device.DeviceParameters.Add(new EIBA.EBD.DOMWrapper.DeviceParameter("101", "ChannelType_1", new Parameter(EtecBaseType.etsEnum, false), 1));
+            device.CommunicationObjects.Add(new DeviceCommunicationObject(device, "CO_Ch1_Switch", 0, "Channel 1"));
+            device.CommunicationObjects.Add(new DeviceCommunicationObject(device, "CO_Ch1_Status", 1, "Channel 1"));
             // A new device: the editor's project blob is still empty.
             device.WriteExtData("4A01EB74-BE38-47f3-A5F4-15EB0D796EE0", new byte[0]);
 

@@ -1023,13 +1023,11 @@ namespace CTEdit.Core
         }
 
         /// <summary>
-        /// Hex digits after a blank: the converter strips leading '0', 'x' and 'X' before parsing,
-        /// which would leave nothing of black (0000); the blank stops that and is skipped by the
-        /// hex parse.
+        /// The colour in RGB565 as 0x and four hex digits, as the converter reads it.
         /// </summary>
         private static string Rgb565(Color c)
         {
-            return string.Format(CultureInfo.InvariantCulture, " {0:X4}", ((c.R & 0xF8) << 8) | ((c.G & 0xFC) << 3) | (c.B >> 3));
+            return string.Format(CultureInfo.InvariantCulture, "0x{0:X4}", ((c.R & 0xF8) << 8) | ((c.G & 0xFC) << 3) | (c.B >> 3));
         }
 
         /// <summary>

@@ -35,9 +35,8 @@ namespace CTEdit.Core
         private WorkspaceOptions mWorkspaceOptions;
         private Stream mPackage;
         private string mExtractDir;
-        // Dictionaries, not lists: they can be created without loading the picture types.
+        // A dictionary, not a list: it can be created without loading the picture types.
         private Dictionary<string, Symbol> mSymbols = new Dictionary<string, Symbol>(StringComparer.OrdinalIgnoreCase);
-        private Dictionary<string, SkinImage> mImages = new Dictionary<string, SkinImage>();
 
         /// <summary>
         /// An empty skin without package, name or settings; the library may be null.
@@ -88,14 +87,6 @@ namespace CTEdit.Core
         public List<SkinDisplaySetting> DisplaySettings { get; private set; }
 
         public List<SkinBackgroundImage> BackgroundImages { get; private set; }
-
-        /// <summary>
-        /// Pictures of the skin by their key.
-        /// </summary>
-        public Dictionary<string, SkinImage> Images
-        {
-            get { return mImages; }
-        }
 
         /// <summary>
         /// Symbols in the order of the settings file.
@@ -242,18 +233,11 @@ namespace CTEdit.Core
         }
 
         /// <summary>
-        /// Builds the pictures and symbols; both load their bitmaps through WPF.
+        /// Builds the symbols; they load their bitmaps through WPF.
         /// </summary>
         private void LoadPictures(XmlElement root)
         {
-            mImages.Clear();
             mSymbols.Clear();
-            foreach (XmlElement node in root.SelectNodes("Image"))
-            {
-                SkinImage image = new SkinImage(mLibrary, node.GetAttribute("Type"), node.GetAttribute("Key"),
-                                                GetFullPath(node.GetAttribute("Path")), GetBool(node, "NoProcess", false));
-                mImages.Add(image.Key, image);
-            }
             foreach (XmlElement node in root.SelectNodes("Symbol"))
             {
                 string fileName = node.GetAttribute("Path");
@@ -424,18 +408,6 @@ namespace CTEdit.Core
                 if (display.DisplaySize == displaySize)
                 {
                     return display;
-                }
-            }
-            return null;
-        }
-
-        public SkinBackgroundImage GetBackgroundImage(string key)
-        {
-            foreach (SkinBackgroundImage image in BackgroundImages)
-            {
-                if (image.Key == key)
-                {
-                    return image;
                 }
             }
             return null;

@@ -8,12 +8,9 @@ namespace IconConverter
     /// </summary>
     internal class CommunicationObject
     {
-        private readonly string type;
-
         public CommunicationObject(byte length, string type, byte flags)
         {
             Length = length;
-            this.type = type;
             Flags = flags;
         }
 

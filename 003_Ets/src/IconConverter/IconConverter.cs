@@ -12,6 +12,7 @@ using Log;
 using IconConverter;
 using Ets.Plugin.Helper.Project.eib.DeviceParameter;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace IconConverter {
     public class IconConverter : System.Windows.Forms.Form {
@@ -101,16 +102,16 @@ namespace IconConverter {
                     doc.Load(reader);
                     /* write building text colors */
                     XmlNode node = doc.SelectSingleNode("/GlobalData/TextColor");
-                    // TrimStart strips a 0x or 0X prefix so the rest parses as hex; "0xF800" gives
-                    // 63488.
-                    writer.Write(UInt16.Parse(node.Attributes["Body"].Value.TrimStart(new char[] { '0', 'x', 'X' }), NumberStyles.HexNumber));
-                    writer.Write(UInt16.Parse(node.Attributes["Footer"].Value.TrimStart(new char[] { '0', 'x', 'X' }), NumberStyles.HexNumber));
-                    writer.Write(UInt16.Parse(node.Attributes["Header"].Value.TrimStart(new char[] { '0', 'x', 'X' }), NumberStyles.HexNumber));
+                    // A leading 0x or 0X is stripped so the rest parses as hex; "0xF800" gives
+                    // 63488 and "0x0000" gives 0.
+                    writer.Write(UInt16.Parse(Regex.Replace(node.Attributes["Body"].Value, "^0[xX]", ""), NumberStyles.HexNumber));
+                    writer.Write(UInt16.Parse(Regex.Replace(node.Attributes["Footer"].Value, "^0[xX]", ""), NumberStyles.HexNumber));
+                    writer.Write(UInt16.Parse(Regex.Replace(node.Attributes["Header"].Value, "^0[xX]", ""), NumberStyles.HexNumber));
                     /* write ProgressColor */
                     node = doc.SelectSingleNode("/GlobalData/ProgressBar");
-                    writer.Write(UInt16.Parse(node.Attributes["ActiveForeColor"].Value.TrimStart(new char[] { '0', 'x', 'X' }), NumberStyles.HexNumber));
-                    writer.Write(UInt16.Parse(node.Attributes["InactiveForeColor"].Value.TrimStart(new char[] { '0', 'x', 'X' }), NumberStyles.HexNumber));
-                    writer.Write(UInt16.Parse(node.Attributes["BackColor"].Value.TrimStart(new char[] { '0', 'x', 'X' }), NumberStyles.HexNumber));
+                    writer.Write(UInt16.Parse(Regex.Replace(node.Attributes["ActiveForeColor"].Value, "^0[xX]", ""), NumberStyles.HexNumber));
+                    writer.Write(UInt16.Parse(Regex.Replace(node.Attributes["InactiveForeColor"].Value, "^0[xX]", ""), NumberStyles.HexNumber));
+                    writer.Write(UInt16.Parse(Regex.Replace(node.Attributes["BackColor"].Value, "^0[xX]", ""), NumberStyles.HexNumber));
                     /* write Gamma */
                     node = doc.SelectSingleNode("/GlobalData/Gamma");
                     // Gamma values are parsed without trimming, so they must be bare hex digits.

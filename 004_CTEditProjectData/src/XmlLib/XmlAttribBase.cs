@@ -7,16 +7,13 @@ namespace XmlLib
     public abstract class XmlAttribBase
     {
         private readonly string _name;
-        private readonly XmlType _type;
         private readonly XmlElementUsage _usage;
-        private bool _isEnum;
         private bool _hasValue;
 
         protected XmlAttribBase(ElementBase parent, string sName, string sDefaultValue, XmlType type, XmlElementUsage usage,
                                 string sSchemaTypeString)
         {
             _name = sName;
-            _type = type;
             _usage = usage;
         }
 
@@ -34,9 +31,11 @@ namespace XmlLib
 
         protected abstract string ConvertDefaultValueToString();
 
+        /// <summary>
+        /// Called by the enumeration attributes; nothing here depends on it.
+        /// </summary>
         protected void SetIsEnum()
         {
-            _isEnum = true;
         }
 
         protected void ValueGetsValue()

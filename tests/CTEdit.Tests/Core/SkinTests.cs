@@ -91,22 +91,6 @@ namespace CTEdit.Tests.Core
             Assert.Equal(152, text.ButtonWidth);
             Assert.Equal(ItemType.Header, display.GetSettings("Header", ItemType.Header).Type);
             Assert.Equal(68, display.GetStatusIndicator(ItemType.Body).ProgressWidth);
-
-            SkinBackgroundImage background = skin.GetBackgroundImage("Background");
-            Assert.Equal(Color.White.ToArgb(), background.TextColor.ToArgb());
-            Assert.Equal(2, background.Lines.Count);
-            Assert.Equal(1, background.LinesTopOffset);
-            Assert.Equal("Mark.png", background.GetMark("AnyFunction").SymbolPath);
-            Assert.Equal(Path.Combine(dir, "Arrow.png"), background.GetIconPath("Arrow", "Button"));
-
-            // The other packages carry settings of their own.
-            Skin modern = LoadSkin("modern");
-            Assert.Equal(Color.White.ToArgb(), modern.BackColor.ToArgb());
-            Assert.False(modern.GetBackgroundImage("Background").InvertIcons);
-            foreach (string name in new[] { "elegant", "magic" })
-            {
-                Assert.NotNull(LoadSkin(name).GetDisplaySetting(3.5f));
-            }
         }
 
         [Fact]

@@ -72,7 +72,7 @@ namespace CTEdit.GUI.Helper
             // Close does not flush, so anything written after the last Flush is lost and is never
             // stored.
             base.Close();
-            if (extData != null)
+            if (extData != null && Marshal.IsComObject(extData))
                 Marshal.ReleaseComObject(extData);
         }
     }

@@ -325,7 +325,7 @@ namespace CTEdit.GUI.Helper
             DumpEtsParams(ActiveData, etsParamMap, "EtsParamDump_Save");
             // Each COM wrapper is released after the dump; none of them may be used after this
             // point.
-            foreach (IDeviceParameter etsParam in etsParamMap.Values) { System.Runtime.InteropServices.Marshal.ReleaseComObject(etsParam); }
+            foreach (IDeviceParameter etsParam in etsParamMap.Values) { if (System.Runtime.InteropServices.Marshal.IsComObject(etsParam)) System.Runtime.InteropServices.Marshal.ReleaseComObject(etsParam); }
         }
 
         public void DumpEtsParams()

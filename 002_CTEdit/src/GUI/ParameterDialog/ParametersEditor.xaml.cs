@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Media;
 using Ets.Plugin.Helper.Project.eib.DeviceParameter;
 using CTEdit.Core;
 using CTEdit.GUI.ParameterDialog.Utils;
@@ -67,6 +68,13 @@ namespace CTEdit.GUI.ParameterDialog
             set;
         }
         
+        static ParametersEditor()
+        {
+            // The rows are made by the ItemTemplate, where XAML cannot hook their plain events:
+            // each row is hooked to the editor that shows it when the row is loaded.
+            EventManager.RegisterClassHandler(typeof(DeviceParameterEditor), LoadedEvent, new RoutedEventHandler(DeviceParameterEditorControl_Loaded));
+        }
+
         public ParametersEditor()
         {
             InitializeComponent();
@@ -139,7 +147,29 @@ namespace CTEdit.GUI.ParameterDialog
                 ParametersEditorList.ItemsSource = devices;
         }
 
-      
+
+        /// <summary>
+        /// A parameter row was loaded: its events go to the editor that shows it, once.
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private static void DeviceParameterEditorControl_Loaded(object sender, RoutedEventArgs e)
+        {
+            var row = (DeviceParameterEditor)sender;
+            DependencyObject parent = row;
+            while (parent != null && !(parent is ParametersEditor))
+                parent = VisualTreeHelper.GetParent(parent);
+            var editor = parent as ParametersEditor;
+            if (editor == null)
+                return;
+            row.EditableDeviceParamGotFocus -= editor.DeviceParameterEditorControl_EditableDeviceParamGotFocus;
+            row.EditableDeviceParamGotFocus += editor.DeviceParameterEditorControl_EditableDeviceParamGotFocus;
+            row.EditableDeviceParamLostFocus -= editor.DeviceParameterEditorControl_EditableDeviceParamLostFocus;
+            row.EditableDeviceParamLostFocus += editor.DeviceParameterEditorControl_EditableDeviceParamLostFocus;
+            row.ParameterExitOnTab -= editor.DeviceParameterEditorControl_ParameterExitOnTab;
+            row.ParameterExitOnTab += editor.DeviceParameterEditorControl_ParameterExitOnTab;
+        }
+
         /// <summary>
         /// A parameter got the focus. Raise an event and inform the observers.
         /// </summary>

@@ -11,12 +11,10 @@ namespace Ets.Plugin.Helper.Project.eib.DeviceParameter
     [Serializable]
     public class DeviceParameter : Descriptor, INotifyPropertyChanged
     {
-        private readonly Device device;
         private string value;
 
         public DeviceParameter(Device device)
         {
-            this.device = device;
             Parameter = new UIParameter();
         }
 
