@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -9,6 +10,7 @@ using System.Xml;
 using CTEdit.Controls.Scheduler;
 using CTEdit.Core;
 using CTEdit.Persistence;
+using CTEdit.Tests.Data;
 using IconConverter;
 using Xunit;
 using Converter = IconConverter.IconConverter;
@@ -16,11 +18,13 @@ using Converter = IconConverter.IconConverter;
 namespace CTEdit.Tests.Core
 {
     /// <summary>
-    /// Output generation (BinaryGenerator) of a small project built as the editor builds it: two
-    /// pages, two channels (a light and an alarm channel), one scene, two languages, a heating
-    /// scenario. The converter's comobj.bin step reads its definition through WPF, which Mono
-    /// lacks, so these runs leave that step out (the generator's WriteCommunicationObjectsBinary);
-    /// the memory card is a folder the test names (the generator's GetMemoryCardDrives).
+    /// Output generation (BinaryGenerator) of a small project on the shipped library, loaded as
+    /// LibraryDataTests.LoadLibrary loads it: two pages, the library's two channels (a light and
+    /// an unused one), one scene, two languages, a heating scenario. The shipped library has no
+    /// alarm channels. The converter's comobj.bin step reads its definition through WPF, which
+    /// Mono lacks, so these runs leave that step out (the generator's
+    /// WriteCommunicationObjectsBinary); the memory card is a folder the test names (the
+    /// generator's GetMemoryCardDrives).
     /// </summary>
     public class BinaryGeneratorTests : IDisposable
     {
@@ -56,53 +60,39 @@ namespace CTEdit.Tests.Core
             Directory.CreateDirectory(mCard);
             WorkspaceOptions ws = new WorkspaceOptions();
             ws.InitFromUnitTests(false, mDir, Path.Combine(mDir, "out"), mDir);
+            ws.Culture = new CultureInfo("en");
             mData = new DataCollection { WorkspaceOptions = ws };
-            mData.Library = new Library(mData);
-            mData.Project = new Project(mData.Library, ws);
-            Project project = mData.Project;
+            LibraryDataTests.LoadLibrary(mData, mDir);
+            Library library = mData.Library;
+            Project project = mData.Project = new Project(library, ws);
             project.ActiveLanguage = "en";
             project.Languages.Add(new Language("en", true));
             project.Languages.Add(new Language("de", true));
-            mData.Library.ProjectOutputOptions.MultiLanguage = true;
-            mData.Library.ProjectOutputOptions.PackBinFiles = true;
-            foreach (FunctionIDs id in Enum.GetValues(typeof(FunctionIDs)))
-            {
-                mData.Library.FunctionTypes.Add(new FunctionType { ID = id });
-            }
-            mData.Library.FunctionValues.Add(new FunctionValueFormat("SwitchLight") { TypeForGenerator = "dataType_1_bit" });
 
-            // A light on channel 1: read object 0, write object 1 (the scene's object).
-            Function light = AddFunction("Light", FunctionIDs.SwitchLight);
-            light.BCUComObjects.Add(new BCUCommunicationObject { Number = 0, ComObjectType = "ReadComObj" });
-            light.BCUComObjects.Add(new BCUCommunicationObject { Number = 1, ComObjectType = "WriteComObj", UsedInScene = true });
-            Function page = AddFunction(Function.GOTO_LAYER, FunctionIDs.SwitchLayer);
-            ChannelDefinition lightDefinition = new ChannelDefinition { Key = "Channel01", Number = 1, ParameterType = "ChannelType" };
-            lightDefinition.Functions.Add(light);
-            Channel lightChannel = new Channel(project, mData.Library) { Key = "Channel01", Value = "1", IsActive = true, Definition = lightDefinition };
-            Channel alarmChannel = new Channel(project, mData.Library) { Key = "Channel02", Value = "7", IsActive = true, Definition = new ChannelDefinition { Key = "Channel02", Number = 2 } };
-            project.Channels.Add(lightChannel);
-            project.Channels.Add(alarmChannel);
-            mData.Library.ETSDevice.LoadFromText("<Device xmlns='http://rcedit/LibraryParameters.xsd' key='D' name='D'><CommunicationObjects/><Parameters>"
-                + "<Parameter key='K1' name='Channel02' defaultvalue='0' displayorder='1' ispageparam='true' highaccess='ParamReadWrite' lowaccess='ParamReadWrite'><Type basetype='BTString'/></Parameter>"
-                + "<Parameter key='K2' name='Alarmfunktion_2' defaultvalue='1' displayorder='2' ispageparam='false' highaccess='ParamReadWrite' lowaccess='ParamReadWrite'><Type basetype='BTString'/></Parameter>"
-                + "<Parameter key='K3' name='AlarmPriority_2' defaultvalue='2' displayorder='3' ispageparam='false' highaccess='ParamReadWrite' lowaccess='ParamReadWrite'><Type basetype='BTString'/></Parameter>"
-                + "</Parameters></Device>", "en");
+            // The library's channels; channel 1 is a light: write object 0, read object 1.
+            foreach (ChannelDefinition definition in library.Channels)
+            {
+                project.Channels.Add(new Channel(project, library) { Key = definition.Key, Definition = definition });
+            }
+            Channel light = project.Channels[0];
+            light.Value = "1";
+            light.IsActive = true;
 
             mHome = new Layer { Key = "Home", Name = "Home", Type = LayerType.TopLayer, Width = 320, Height = 240 };
             mSecond = new Layer { Key = "Second", Name = "Second", Type = LayerType.OtherLayer, Width = 320, Height = 240 };
             LayerItem lightItem = AddItem(mHome, "1", 10, "Light", "Licht");
-            lightItem.Function = light;
-            lightItem.FunctionDataReference = lightChannel;
-            AddItem(mHome, "2", 90, "Next", "Weiter").Function = page;
+            lightItem.Function = library.GetFunction("Ch1Switch");
+            lightItem.FunctionDataReference = light;
+            AddItem(mHome, "2", 90, "Next", "Weiter").Function = library.GetFunction(Function.GOTO_LAYER);
             mHome.Childs[1].TargetLayer = mSecond;
             AddItem(mSecond, "1", 10, "Info", "Info");
             AddItem(mSecond, "2", 90, "Unused", "Frei").Ignore = true;
             project.Layers.Add(mHome);
             project.Layers.Add(mSecond);
 
-            Scene scene = new Scene("1", project, mData.Library);
-            ChannelValue sceneValue = new ChannelValue(project, mData.Library) { ChannelKey = "Channel01", IsUsed = true };
-            sceneValue.FunctionValues.Add(new ChannelFunctionValue { FunctionKey = "Light", Val = "1" });
+            Scene scene = new Scene("1", project, library);
+            ChannelValue sceneValue = new ChannelValue(project, library) { ChannelKey = light.Key, IsUsed = true };
+            sceneValue.FunctionValues.Add(new ChannelFunctionValue { FunctionKey = "Ch1Switch", Val = "1" });
             scene.Channels.Add(sceneValue);
             project.Scenes.Add(scene);
 
@@ -116,15 +106,6 @@ namespace CTEdit.Tests.Core
         public void Dispose()
         {
             Directory.Delete(mDir, true);
-        }
-
-        private Function AddFunction(string key, FunctionIDs type)
-        {
-            Function f = new Function { Key = key, TypeKey = type.ToString(), Header = key, NameFormat = "{0}" };
-            f.FunctionType = mData.Library.GetFunctionType(f.TypeKey);
-            mData.Library.Functions.Add(f);
-            mData.Library.AddToAllFunction(f);
-            return f;
         }
 
         private LayerItem AddItem(Layer layer, string key, int x, string en, string de)
@@ -149,7 +130,7 @@ namespace CTEdit.Tests.Core
         [Fact]
         public void GenerateOutput_WritesTheProjectThroughTheConverterOntoTheCard_WithoutWpfComObjStep()
         {
-            mData.Library.RenderTextInBitmap = false;
+            // The shipped firmware resource is empty and would put no rc.bin on the card.
             mData.Library.DefaultFirmware = new Firmware(new byte[] { 7, 8, 9 });
             TestGenerator generator = new TestGenerator(mData, mCard);
 
@@ -166,42 +147,42 @@ namespace CTEdit.Tests.Core
             Assert.Equal(new byte[] { 2, 0, 0, 0 }, Sub(config, 0, 4));
             Assert.Equal(new byte[] { 10, 0 }, Sub(config, 4 + 10, 2));                    // X
             Assert.Equal((byte)FunctionIDs.SwitchLight, config[4 + 32]);
-            Assert.Equal(new byte[] { 1, 0 }, Sub(config, 4 + 35, 2));                     // WriteComObj, ReadComObj
+            Assert.Equal(new byte[] { 0, 1 }, Sub(config, 4 + 35, 2));                     // WriteComObj, ReadComObj
             Assert.Equal(1, config[4 + 43]);                                               // ChannelID
             Assert.Equal(new byte[] { 1, 0, 0, 0 }, Sub(config, 4 + 78 + 38, 4));          // FunctionParam
             Assert.Equal(new byte[] { 1, 1, 0, 0 }, Sub(config, 4 + 2 * 78, 4));           // page 1: one item
 
-            // texts.bin: per language the texts of both pages, English first.
+            // texts.bin: the library renders the items' texts into their pictures; left is the
+            // library's text of an undefined message, per language, English first.
             byte[] texts = File.ReadAllBytes(Out("texts.bin"));
-            Assert.Equal(new byte[] { 24, 0, 0, 6 }, Sub(texts, 0, 4));
-            string all = Encoding.GetEncoding("iso-8859-1").GetString(texts, 24, texts.Length - 24);
-            Assert.Equal("Light\0Next\0Info\0Licht\0Weiter\0Info\0", all);
+            Assert.Equal(new byte[] { 8, 0, 0, 16 }, Sub(texts, 0, 4));
+            string all = Encoding.GetEncoding("iso-8859-1").GetString(texts, 8, texts.Length - 8);
+            Assert.Equal("Unknown message\0Unbekannte Meldung\0", all);
 
-            // global.bin: white text, black background, then both languages, German texts from 3.
+            // global.bin: white text, black background (0x0000), then both languages, German
+            // pictures from 5 and texts from 1.
             byte[] global = File.ReadAllBytes(Out("global.bin"));
             Assert.Equal(new byte[] { 0xFF, 0xFF }, Sub(global, 0, 2));
             Assert.Equal(new byte[] { 0, 0 }, Sub(global, 10, 2));
             Assert.Equal(new byte[] { 2, 0, 0, (byte)'e', (byte)'n' }, Sub(global, 34, 5));
-            Assert.Equal(new byte[] { 1, 0, (byte)'d', (byte)'e' }, Sub(global, 43, 4));
-            Assert.Equal(new byte[] { 3, 0 }, Sub(global, 49, 2));
+            Assert.Equal(new byte[] { 1, 0, (byte)'d', (byte)'e', 5, 0, 1, 0 }, Sub(global, 43, 8));
 
-            // szene.bin: scene 1 switches object 1 to on.
+            // szene.bin: scene 1 switches the light's object 0 to on, its status read from object 1.
             byte[] scenes = File.ReadAllBytes(Out("szene.bin"));
-            Assert.Equal(new byte[] { 1, 1, 0, 0, 1, 1, 0xFF, 0xFF, 0xFF }, Sub(scenes, 0, 9));
+            Assert.Equal(new byte[] { 1, 1, 0, 1, 0, 1, 0xFF, 0xFF, 0xFF }, Sub(scenes, 0, 9));
 
             // timing.bin: heating profile, Monday from 00:01 Energiespar, 07:30 Komfort.
             byte[] timing = File.ReadAllBytes(Out("timing.bin"));
             Assert.Equal(new byte[] { 0, (byte)TimeSwitchModes.HeaterTimeSwitch, 0xFF, 0xFF, 1, 0, 1, 0, (byte)HeaterModes.Energiespar }, Sub(timing, 0, 9));
             Assert.Equal(new byte[] { 0xC2, 0x01, (byte)HeaterModes.Komfort }, Sub(timing, 18, 3));
 
-            // alarms.bin: the alarm channel 2 with priority 2; channels.bin: both channel types.
-            byte[] alarms = File.ReadAllBytes(Out("alarms.bin"));
-            Assert.Equal(1, alarms[0]);
-            Assert.Equal(new byte[] { 0, 2, 0xFF, 1, 2 }, Sub(alarms, 18, 5));
-            Assert.Equal(new byte[] { 1, 1, 1, 7 }, File.ReadAllBytes(Out("channels.bin")));
+            // alarms.bin: no alarm; channels.bin: the light on channel 1, channel 2 unused.
+            Assert.Equal(0, File.ReadAllBytes(Out("alarms.bin"))[0]);
+            Assert.Equal(new byte[] { 1, 1, 1, 0 }, File.ReadAllBytes(Out("channels.bin")));
 
-            // pictures.bin: three items, one picture each (the ignored item has none).
-            Assert.Equal(new byte[] { 30, 0, 0, 0 }, Sub(File.ReadAllBytes(Out("pictures.bin")), 0, 4));
+            // pictures.bin: per language five pictures with the text drawn in, the light and the
+            // page switch with a clicked one (the ignored item has none).
+            Assert.Equal(new byte[] { 100, 0, 0, 0 }, Sub(File.ReadAllBytes(Out("pictures.bin")), 0, 4));
 
             // The card: the packed configuration (8 sections without comobj.bin), the ID, the firmware.
             Assert.Equal(new[] { mCard }, generator.UpdatedDrives);
@@ -232,8 +213,6 @@ namespace CTEdit.Tests.Core
         [Fact]
         public void GeneratePreview_NamesAndDrawsThePicturesOfTheLayersItems()
         {
-            // The library leaves the texts to the panel (RenderTextInBitmap is off); the preview
-            // draws them anyway.
             BinaryGenerator generator = new BinaryGenerator(mData);
 
             generator.Generate(mSecond, GenerationMode.Preview);

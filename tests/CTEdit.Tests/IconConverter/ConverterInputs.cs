@@ -1,14 +1,17 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
-using System.Xml;
+using System.Linq;
+using System.Reflection;
 using IconConverter;
 using Xunit;
+using Converter = IconConverter.IconConverter;
 
 namespace CTEdit.Tests.IconConverterTests
 {
     /// <summary>
     /// The converter's tests run alone: libgdiplus crashes when forms are made on several threads
-    /// at once, and ConvertFont changes the working directory.
+    /// at once, and RoomControllers.xml is read from the working directory, which they change.
     /// </summary>
     [CollectionDefinition(ConverterInputs.Collection, DisableParallelization = true)]
     public class ConverterCollection { }
@@ -40,19 +43,31 @@ namespace CTEdit.Tests.IconConverterTests
 
         public byte[] Out(string name) => File.ReadAllBytes(Path.Combine(OutDir, name));
 
-        /// <summary>RoomControllers.xml with one controller; folders given without a trailing separator.</summary>
-        public RoomControllerPath Path0()
+        /// <summary>
+        /// RoomControllers.xml with one controller (folders given without a trailing separator), read
+        /// from the working directory by the converter's own GetRCPathes, as "Generate Bin" reads it;
+        /// the output folder made as the button makes it.
+        /// </summary>
+        public RoomControllerPath Path0(Converter converter)
         {
             string d = Dir;
             Write("RoomControllers.xml", "<RoomControllers><RoomController Output='" + d + "/out' GlobalData='" + d + "' Alarms='" + d
                 + "' Channels='" + d + "' Timing='" + d + "' Texts='" + d + "' Bitmaps='" + d + "/bmp' PictureMapping='" + d
                 + "' ComObjs='" + d + "' UsedLanguages='" + d + "/Languages.xml' Szenarios='" + d + "/Szenarios.xml' Menues='"
                 + d + "/Menu.xml' /></RoomControllers>");
-            XmlDocument doc = new XmlDocument();
-            doc.Load(Path.Combine(Dir, "RoomControllers.xml"));
-            RoomControllerPath p = new RoomControllerPath(doc.SelectSingleNode("/RoomControllers/RoomController"));
-            Directory.CreateDirectory(p.Output);
-            return p;
+            string cwd = Environment.CurrentDirectory;
+            try
+            {
+                Environment.CurrentDirectory = Dir;
+                MethodInfo read = typeof(Converter).GetMethod("GetRCPathes", BindingFlags.NonPublic | BindingFlags.Instance);
+                RoomControllerPath p = ((List<RoomControllerPath>)read.Invoke(converter, null)).Single();
+                Directory.CreateDirectory(p.Output);
+                return p;
+            }
+            finally
+            {
+                Environment.CurrentDirectory = cwd;
+            }
         }
 
         public const string ComObjects = "<CommunicationObjects>"

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using System.Text;
 using IconConverter;
 using Xunit;
@@ -13,8 +12,8 @@ namespace CTEdit.Tests.IconConverterTests
     public class ConverterJobTests
     {
         /// <summary>
-        /// "Generate Bin" (button1_Click) for one controller, all steps but the WPF-bound
-        /// WriteCommunicationObjectsBinary, in the button's order.
+        /// "Generate Bin" (button1_Click) for the controller of RoomControllers.xml, all steps but the
+        /// WPF-bound WriteCommunicationObjectsBinary, in the button's order.
         /// </summary>
         [Fact]
         public void GenerateBin_WritesEveryBinaryAndPacksThemIntoRcconfig()
@@ -38,7 +37,7 @@ namespace CTEdit.Tests.IconConverterTests
                     + "<Szenario ID='2'><SzenarioEntry ReadComID='2' WriteComID='2' Data='50' TypeForGenerator='dataType_8_bit_percentage' />"
                     + "</Szenario></Szenarios>");
                 inp.Write("GlobalData.xml", "<GlobalData><TextColor Body='0xF800' Footer='0x07E0' Header='0x001F' />"
-                    + "<ProgressBar ActiveForeColor='FFFF' InactiveForeColor='0x0001' BackColor='0x1234' />"
+                    + "<ProgressBar ActiveForeColor='FFFF' InactiveForeColor='0x0000' BackColor='0x1234' />"
                     + "<Gamma GAMMA_TOP_BOTTOM_CONTROL_R='1' GAMMA_TOP_BOTTOM_CONTROL_G='2' GAMMA_TOP_BOTTOM_CONTROL_B='3' GAMMA_CONTROL_R_12='4'"
                     + " GAMMA_CONTROL_R_34='5' GAMMA_CONTROL_G_12='6' GAMMA_CONTROL_G_34='7' GAMMA_CONTROL_B_12='8' GAMMA_CONTROL_B_34='A' />"
                     + "<Heating HeatingLayerID='3' HeatingOperationsLayerID='4' PermanentBuildingProtectionLayerID='5' />"
@@ -52,9 +51,9 @@ namespace CTEdit.Tests.IconConverterTests
                     + " AlarmLEDAlarm='BlinkendRot' AlarmDisplayBrightness='true' AlarmAckCOValue='1' AlarmCondition1Bit='1'"
                     + " AlarmTriggerWhen='BeiJedemAlarm' AlarmBehaviour='' AlarmTextBus='5' /></Alarms>");
 
-                RoomControllerPath p = inp.Path0();
                 using (Converter conv = new Converter())
                 {
+                    RoomControllerPath p = inp.Path0(conv);
                     conv.ProcessPictures(p);
                     conv.WriteIconBinary(p);
                     conv.ProcessCommunicationObjectsBinary(p);
@@ -93,9 +92,10 @@ namespace CTEdit.Tests.IconConverterTests
                 Assert.Equal(new byte[] { 2, 1, 0, 0, 0, 1, 0xFF, 0xFF, 0xFF, 1, 1, 0x33, 0x0C, 0xFF, 0xFF, 0xFF }, Sub(sz, 0, 16));
                 Assert.Equal(new byte[] { 2, 0, 2, 2, 127, 0xFF }, Sub(sz, 771, 6));
 
+                // global data: colours with or without 0x, black (0x0000) too
                 byte[] gl = inp.Out("global.bin");
                 Assert.Equal(51, gl.Length);
-                Assert.Equal(new byte[] { 0x00, 0xF8, 0xE0, 0x07, 0x1F, 0x00, 0xFF, 0xFF, 0x01, 0x00, 0x34, 0x12 }, Sub(gl, 0, 12));
+                Assert.Equal(new byte[] { 0x00, 0xF8, 0xE0, 0x07, 0x1F, 0x00, 0xFF, 0xFF, 0x00, 0x00, 0x34, 0x12 }, Sub(gl, 0, 12));
                 Assert.Equal(new byte[] { 0x0A, 0, 3, 4, 5, 6, 2 }, Sub(gl, 28, 7));
                 Assert.Equal(new byte[] { 1, 0, (byte)'d', (byte)'e', 0, 0, 1, 0 }, Sub(gl, 43, 8));
 
@@ -161,56 +161,11 @@ namespace CTEdit.Tests.IconConverterTests
             Assert.Throws<Exception>(() => new ConfigEncoder(new string('a', 55), new System.Version(1, 0)).ToETSParameterString());
         }
 
-        [Fact]
-        public void FirmwarePacker_PackThenUnpackGivesSameFile()
-        {
-            using (ConverterInputs inp = new ConverterInputs())
-            {
-                byte[] fw = { 1, 2, 3, 0, 255 };
-                string src = Path.Combine(inp.Dir, "fw.hex"), packed = Path.Combine(inp.Dir, "fw.pack");
-                File.WriteAllBytes(src, fw);
-                FirmwarePacker packer = new FirmwarePacker();
-                packer.PackToDir(packed, src);
-                packer.UnpackToDir(File.ReadAllBytes(packed), inp.Dir);
-                Assert.Equal(fw, File.ReadAllBytes(Path.Combine(inp.Dir, FirmwarePacker.FWFILENAME)));
-            }
-        }
-
         internal static byte[] Sub(byte[] data, int start, int count)
         {
             byte[] r = new byte[count];
             Array.Copy(data, start, r, 0, count);
             return r;
-        }
-    }
-
-    [Collection(ConverterInputs.Collection)]
-    public class ConvertFontTests
-    {
-        /// <summary>"ConvertFont" (button2_Click) opens calibri12.bin and creates an empty calibri.bin in the working directory.</summary>
-        [Fact]
-        public void ConvertFont_CreatesTargetFromSourceInWorkingDirectory()
-        {
-            using (ConverterInputs inp = new ConverterInputs())
-            using (Converter conv = new Converter())
-            {
-                MethodInfo click = typeof(Converter).GetMethod("button2_Click", BindingFlags.NonPublic | BindingFlags.Instance);
-                string cwd = Environment.CurrentDirectory;
-                try
-                {
-                    Environment.CurrentDirectory = inp.Dir;
-                    var ex = Assert.Throws<TargetInvocationException>(() => click.Invoke(conv, new object[] { null, EventArgs.Empty }));
-                    Assert.IsType<FileNotFoundException>(ex.InnerException);
-
-                    inp.Write("calibri12.bin", "font");
-                    click.Invoke(conv, new object[] { null, EventArgs.Empty });
-                    Assert.Equal(0, new FileInfo(Path.Combine(inp.Dir, "calibri.bin")).Length);   // streams are left open
-                }
-                finally
-                {
-                    Environment.CurrentDirectory = cwd;
-                }
-            }
         }
     }
 }

@@ -67,9 +67,9 @@ namespace CTEdit.Tests.IconConverterTests
                 inp.Write("CommunicationObjects.xml", ConverterInputs.ComObjects);
                 inp.Write("Szenarios.xml", "<Szenarios><Szenario ID='4'><SzenarioEntry ReadComID='2' WriteComID='2' Data='200'"
                     + " TypeForGenerator='dataType_8_bit_unsigned' /></Szenario></Szenarios>");
-                RoomControllerPath p = inp.Path0();
                 using (Converter conv = new Converter())
                 {
+                    RoomControllerPath p = inp.Path0(conv);
                     conv.ProcessCommunicationObjectsBinary(p);
                     conv.WriteSzenarios(p);
                     Assert.Equal(1 + 2 + 128 * 6, inp.Out("szene.bin").Length);
@@ -90,9 +90,9 @@ namespace CTEdit.Tests.IconConverterTests
         {
             using (ConverterInputs inp = new ConverterInputs())
             {
-                RoomControllerPath p = inp.Path0();
                 using (Converter conv = new Converter())
                 {
+                    RoomControllerPath p = inp.Path0(conv);
                     inp.Write("Timing.xml", "<WeekProfiles><WeekProfile Type='SzeneLightTimeSwitch'>"
                         + "<DayProfile Day='Friday'><TimeSwitchPointEntry Time='08:00' Value='1' /></DayProfile>"
                         + "<DayProfile Day='Monday'><TimeSwitchPointEntry Time='08:00' Value='1' /></DayProfile></WeekProfile></WeekProfiles>");
@@ -113,9 +113,8 @@ namespace CTEdit.Tests.IconConverterTests
                 inp.Write("Timing.xml", "<WeekProfiles><WeekProfile Type='ShutterTimeSwitch'><ComObject ID='5' Type='dataType_8_bit_unsigned' />"
                     + "<DayProfile Day='Tuesday'><TimeSwitchPointEntry Time='06:00'><ComValue Value='9' /></TimeSwitchPointEntry></DayProfile>"
                     + "</WeekProfile></WeekProfiles>");
-                RoomControllerPath p = inp.Path0();
                 using (Converter conv = new Converter())
-                    conv.WriteTimingBinary(p);
+                    conv.WriteTimingBinary(inp.Path0(conv));
                 byte[] tm = inp.Out("timing.bin");
                 Assert.Equal(new byte[] { 0, 6, 5, 0xFF, 1, 0, 0, 0, 0xFF }, ConverterJobTests.Sub(tm, 0, 9));
                 Assert.Equal(new byte[] { 2, 0, 0x68, 0x01, 9, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 1, 0x11 }, ConverterJobTests.Sub(tm, 4 + 194, 14));
@@ -129,9 +128,8 @@ namespace CTEdit.Tests.IconConverterTests
             {
                 inp.Write("Menu.xml", "<MenuStructure><MenuItemCollection Count='1'>"
                     + "<MenuItem FunctionID='4' ControlType='1' RCP0='x|20|a' RCP1='x|13|b' /></MenuItemCollection></MenuStructure>");
-                RoomControllerPath p = inp.Path0();
                 using (Converter conv = new Converter())
-                    Assert.Throws<ApplicationException>(() => conv.WriteMenuBinary(p));
+                    Assert.Throws<ApplicationException>(() => conv.WriteMenuBinary(inp.Path0(conv)));
             }
         }
     }
