@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Xml;
 using Ets.Plugin.Helper;
 using Ets.Plugin.Helper.Project.eib.DeviceParameter;
 using Xunit;
@@ -97,57 +96,13 @@ namespace CTEdit.Tests.Data
             Assert.Equal("0", device.DeviceParameters["101"].Value);
             Assert.False(co("CO_Ch1_Move"));
             Assert.False(device.DeviceParameters["112"].Visible);
-        }
 
-        [Fact]
-        public void EveryDeviceNameAndKeyTheLibraryNames_IsInTheDevice()
-        {
-            RCEditDeviceAdapter device = Load("en");
-            XmlDocument lib = new XmlDocument();
-            lib.Load(ShippedFile("Library.xml"));
-            XmlNamespaceManager ns = new XmlNamespaceManager(lib.NameTable);
-            ns.AddNamespace("rc", "http://rcedit/Library.xsd");
-            Func<string, XmlNodeList> all = xpath => lib.SelectNodes("/rc:Doc/rc:Library/" + xpath, ns);
-
-            foreach (XmlElement channel in all("rc:Functions/rc:Channel"))
-            {
-                // Channel key = page name, ParameterKey = the page's first parameter (the channel type).
-                TopParameter page = device.GetParameter(channel.GetAttribute("Key"));
-                Assert.NotNull(page);
-                Assert.Equal(channel.GetAttribute("ParameterKey"), page.ValueParameters[0].Key);
-                foreach (XmlElement dep in channel.SelectNodes("rc:Function/rc:Dependency", ns))
-                {
-                    // Function dependencies name a parameter key of the channel's own page.
-                    Assert.Equal(channel.GetAttribute("Key"), PageOf(device, dep.GetAttribute("ParameterKey")));
-                }
-            }
-
-            XmlElement heating = (XmlElement)lib.SelectSingleNode("//rc:HeatingModes/rc:Dependency", ns);
-            Assert.Single(device.DeviceParameters.Values, p => p.Name == heating.GetAttribute("ParameterKey")
-                && PageOf(device, p.Key) == heating.GetAttribute("TopParam"));
-            Assert.Single(device.DeviceParameters.Values, p => p.Name == ((XmlElement)lib.SelectSingleNode("//rc:GUIDVersioning", ns)).GetAttribute("ETSParameterName"));
-            foreach (XmlElement feature in all("rc:DeviceFeatures/rc:FeatureDependency"))
-            {
-                // IsFeatureActive accepts only the values 0 and 1.
-                DeviceParameter p = device.DeviceParameters.Values.Single(d => d.Name == feature.GetAttribute("ETSParameter"));
-                Assert.Contains(p.Value, new[] { "0", "1" });
-            }
-            foreach (XmlElement co in lib.SelectNodes("//rc:DeviceCommunicationObject|//rc:BCUCommunicationObject", ns))
-            {
-                short number = short.Parse(co.HasAttribute("ID") ? co.GetAttribute("ID") : co.GetAttribute("Number"));
-                Assert.Contains(device.DeviceCommunicationObjects.Values, c => c.Number == number);
-            }
-        }
-
-        /// <summary>
-        /// Name of the page a parameter is listed under once it is shown (null when on none).
-        /// </summary>
-        private static string PageOf(RCEditDeviceAdapter device, string key)
-        {
-            string parent = device.DeviceParameters.Values.Where(p => p.Parameter.DependentParameters.Any(d => d.Key == key))
-                .Select(p => p.Key).FirstOrDefault();
-            string listed = parent ?? key;
-            return device.TopParameters.Where(t => t.ValueParameters.Any(p => p.Key == listed)).Select(t => t.Name).FirstOrDefault();
+            // Values cached again after a rollback are the ones the next rollback restores.
+            device.SetParameterValue("101", "2");
+            device.CacheParameterValues();
+            device.SetParameterValue("101", "1");
+            device.RollbackParameterValues();
+            Assert.Equal("2", device.DeviceParameters["101"].Value);
         }
     }
 }

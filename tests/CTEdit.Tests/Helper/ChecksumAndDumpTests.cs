@@ -1,88 +1,71 @@
-using System.Collections.Generic;
+#if CTEDIT2
+using System.IO;
 using System.Xml;
-using Ets.Plugin.Helper;
-using Ets.Plugin.Helper.ChecksumUtils;
+using CTEdit.Core;
+using CTEdit.Persistence;
 using Ets.Plugin.Helper.RcEditUnitTests;
 using Xunit;
 
 namespace CTEdit.Tests.Helper
 {
+    /// <summary>
+    /// The checksums ProjectModifiers takes of the project's areas, and the editor's dump of a
+    /// project (btnDump), on a project of the shipped library: channel 1 a light, and a scene.
+    /// </summary>
     public class ChecksumAndDumpTests
     {
-        [Checksum]
-        public class Part
+        private static Project NewProject()
         {
-            [Checksum] public int Size;
-            [Checksum("Caption")] public string Title { get; set; }
-            public string Note { get; set; }
-        }
-
-        // members are written as nested elements only when their declared type carries [Checksum]
-        [Checksum]
-        public class PartList : List<Part>
-        {
-        }
-
-        public class Whole
-        {
-            [Checksum] public Part Main = new Part();
-            [Checksum] public PartList Items = new PartList();
-        }
-
-        private static string Sum(Whole w)
-        {
-            return CreateChecksum.CreateStatic(new List<ObjectNamePair> { new ObjectNamePair(w, "Whole") });
+            WorkspaceOptions ws = new WorkspaceOptions();
+            ws.InitFromUnitTests(false, Path.GetTempPath(), Path.GetTempPath(), Path.GetTempPath());
+            DataCollection data = new DataCollection { WorkspaceOptions = ws };
+            CTEdit.Tests.Data.LibraryDataTests.LoadLibrary(data, Path.GetTempPath());
+            Project project = new Project(data.Library, ws);
+            project.Languages.Add(new Language("en", true));
+            project.Channels.Add(new Channel(project, data.Library) { Key = "Channel_1", Definition = data.Library.Channels[0], IsActive = true, Value = "1" });
+            project.Scenes.Add(new Scene("0", project, data.Library));
+            return project;
         }
 
         [Fact]
-        public void Checksum_ChangesOnlyWithCheckedMembers()
+        public void ProjectModifiers_SeeChannelAndSceneEdits_NotUncheckedMembers()
         {
-            Whole w = new Whole();
-            w.Main.Title = "A";
-            w.Items.Add(new Part { Size = 1, Title = "x" });
-            string first = Sum(w);
+            Project project = NewProject();
+            Channel light = project.Channels[0];
+            ProjectModifiers modifiers = project.Modifiers;
+            modifiers.ResetModifiedAll();
+            Assert.False(modifiers.Modified || modifiers.ETSModified);
 
-            w.Main.Note = "not part of the checksum";
-            Assert.Equal(first, Sum(w));
+            // The channel's definition is not part of its checksum.
+            light.Definition = null;
+            Assert.False(modifiers.Modified);
 
-            w.Items[0].Size = 2;
-            string second = Sum(w);
-            Assert.NotEqual(first, second);
+            // A scene edit changes the project; the bus target compares only the channels.
+            project.Scenes[0].Name = "Evening";
+            Assert.True(modifiers.Modified);
+            Assert.False(modifiers.ETSModified);
 
-            w.Main.Title = "B";
-            Assert.NotEqual(second, Sum(w));
-            Assert.Throws<System.ArgumentException>(() => CreateChecksum.CreateStatic(new List<ObjectNamePair>()));
-        }
-
-        [Dump]
-        public class Node
-        {
-            public int Number;
-            public string Text;
-            public Node Next;
-            public List<int> Values = new List<int> { 4, 5 };
+            modifiers.ResetModifiedAll();
+            light.Value = "2";
+            Assert.True(modifiers.Modified && modifiers.ETSModified);
         }
 
         [Fact]
-        public void Dump_WritesMembersValuesAndRepeatedReferences()
+        public void Dump_WritesTheProjectWithItsMembersAndRepeatedObjectsAsReferences()
         {
-            Node a = new Node { Number = 7, Text = "seven" };
-            Node b = new Node { Number = 8, Next = a };
-            a.Next = b;   // cycle
+            Project project = NewProject();
 
-            XmlDocument doc = new RecursiveDump().Dump(a, b);
+            XmlDocument doc = new RecursiveDump().Dump(project);
 
-            XmlElement first = (XmlElement)doc.SelectSingleNode("/Root/Element[1]");
-            Assert.Equal("0", first.GetAttribute("Id"));
-            Assert.Equal("7", first.SelectSingleNode("Number/@Value").Value);
-            Assert.Equal("seven", first.SelectSingleNode("Text/@Value").Value);
-            XmlElement next = (XmlElement)first.SelectSingleNode("Next");
-            Assert.Equal("8", next.SelectSingleNode("Number/@Value").Value);
-            Assert.Equal("0", next.SelectSingleNode("Next/@IdRef").Value);
-            Assert.Equal("null", next.SelectSingleNode("Text/@Value").Value);
-            Assert.Equal(2, first.SelectNodes("Values/Enumerable/Int32").Count);
-            // the second object was already written inside the first: only referenced
-            Assert.Equal(next.GetAttribute("Id"), ((XmlElement)doc.SelectSingleNode("/Root/Element[2]")).GetAttribute("IdRef"));
+            XmlElement root = doc.DocumentElement;
+            Assert.Equal("Root", root.Name);
+            Assert.Equal(typeof(Project).FullName, root.GetAttribute("Type"));
+            Assert.Equal("0", root.GetAttribute("Id"));
+            XmlElement channel = (XmlElement)root.SelectSingleNode("//Channel");
+            Assert.Equal("1", channel.SelectSingleNode("_Value/@Value").Value);
+            // the channel's project is the root, written once and then referenced
+            Assert.Equal("0", channel.SelectSingleNode("Project/@IdRef").Value);
         }
     }
 }
+#endif

@@ -4,9 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text;
-using System.Threading;
-using System.Windows.Forms;
+using System.Reflection;
 using CTEdit.Core;
 using CTEdit.GUI.Helper;
 using CTEdit.Persistence;
@@ -15,6 +13,7 @@ using EIBA.Interop.EtecDOM;
 using Ets.Plugin.Helper.ETS;
 using Xunit;
 using HostDevice = EIBA.EBD.DOMWrapper.Device;
+using HostParameter = EIBA.EBD.DOMWrapper.DeviceParameter;
 using HostComObject = EIBA.EBD.DOMWrapper.DeviceCommunicationObject;
 using HostProject = EIBA.EBD.DOMWrapper.Project;
 
@@ -22,21 +21,11 @@ namespace CTEdit.Tests.Plugin
 {
     /// <summary>
     /// The editor and the host's device through Ets3DeviceAdapter, as the plug-in dialog uses it,
-    /// against the stand-in host.
+    /// with the shipped library against the stand-in host.
     /// </summary>
     public class DeviceLinkTests : IDisposable
     {
-        private const string BlobKey = "4A01EB74-BE38-47f3-A5F4-15EB0D796EE0";
-
-        private const string DeviceXml =
-            "<Device xmlns='http://rcedit/LibraryParameters.xsd' key='D' name='Room controller'><CommunicationObjects>" +
-            "<CommunicationObject key='O-0' name='Light' number='0' datatypelength='1'/>" +
-            "<CommunicationObject key='O-1' name='Temperature' number='1' datatypelength='2'/></CommunicationObjects><Parameters>" +
-            "<Parameter key='P-1' name='Brightness' target='ets' highaccess='ParamReadWrite' lowaccess='ParamReadWrite' defaultvalue='5' displayorder='1'>" +
-            "<Type basetype='BTUnsigned' minimumvalue='0' maximumvalue='9'/></Parameter>" +
-            "<Parameter key='P-2' name='ConfigID' target='ets' highaccess='ParamReadWrite' lowaccess='ParamReadWrite' defaultvalue='' displayorder='2'>" +
-            "<Type basetype='BTString'/></Parameter></Parameters></Device>";
-
+        private const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
         private readonly string mDir = Path.Combine(Path.GetTempPath(), "DeviceLinkTests-" + Guid.NewGuid().ToString("N"));
 
         public DeviceLinkTests()
@@ -50,104 +39,97 @@ namespace CTEdit.Tests.Plugin
         }
 
         /// <summary>
-        /// The editor's data in plug-in mode; the parts LibraryLoad would read from its WPF
-        /// resources (device parameters, one channel, the skin names) are filled in by hand.
+        /// The editor's data in plug-in mode with the shipped library. Skin.Load ends at the skin's
+        /// pictures (WPF), so the workspace is given a skin of the name in its skin cache, as it holds
+        /// one after the editor's first AttachSkin.
         /// </summary>
         private DataCollection NewData()
         {
             WorkspaceOptions ws = new WorkspaceOptions();
             ws.InitFromUnitTests(true, mDir, mDir, mDir);
             DataCollection data = new DataCollection { WorkspaceOptions = ws };
-            data.Library = new Library(data);
-            data.Library.ETSDevice.LoadFromText(DeviceXml, "en");
-            data.Library.VersioningETSParamName = "ConfigID";
-            data.Library.SkinNames.Add("classic");
-            data.Library.Channels.Add(new ChannelDefinition { Key = "Channel_01" });
+            CTEdit.Tests.Data.LibraryDataTests.LoadLibrary(data, mDir);
+            Dictionary<string, Skin> skins = (Dictionary<string, Skin>)typeof(WorkspaceOptions).GetField("mLoadedSkins", Private).GetValue(ws);
+            skins.Add("classic", new Skin(data.Library, ws, "classic", null, ws.GetSkinWorkingBaseDir()));
             data.Project = new Project(data.Library, ws);
             return data;
         }
 
-        private static GroupAddress Address(short main, short middle, short sub)
-        {
-            return new GroupAddress("", null, new MiddleGroup("", null, new MainGroup("", null, main), middle), sub);
-        }
-
-        private static string Text(GroupAddress ga)
-        {
-            return ga.MiddleGroup.MainGroup.Address + "/" + ga.MiddleGroup.Address + "/" + ga.Address;
-        }
-
         /// <summary>
-        /// ProjectSetup attaches the skin; under Mono its pictures cannot load (no WPF), and
-        /// AttachSkin reports that in a WinForms message box and goes on. The box is closed here.
+        /// The dialog's OK (RCParameterDialog.buttonOK_Click) and the adapter's Dispose as the dialog
+        /// closes, on a host device with keys of the device description. WriteParametersComobjectAndBlobToEts
+        /// holds a WPF message box, which Mono cannot compile, so its steps are called in its order.
         /// </summary>
-        private static void ClosingMessageBoxes(Action action)
-        {
-            bool done = false;
-            HashSet<Form> seen = new HashSet<Form>();
-            Thread closer = new Thread(() =>
-            {
-                while (!Volatile.Read(ref done))
-                {
-                    try
-                    {
-                        foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
-                        {
-                            if (form.GetType().Name == "MessageBoxForm" && form.IsHandleCreated && seen.Add(form))
-                                form.BeginInvoke(new Action(form.Close));
-                        }
-                    }
-                    catch (InvalidOperationException)
-                    {
-                        // the list changed while it was read: look again
-                    }
-                    Thread.Sleep(50);
-                }
-            }) { IsBackground = true };
-            closer.Start();
-            try
-            {
-                action();
-            }
-            finally
-            {
-                Volatile.Write(ref done, true);
-                closer.Join();
-            }
-        }
-
         [Fact]
-        public void ProjectWrittenToTheDeviceBlob_IsReadBackFromIt()
+        public void Ok_WritesParametersCommunicationObjectsNewGroupAddressesAndTheProjectBlobToTheDevice()
         {
+            HostDevice device = new HostDevice { Project = new HostProject(), RoomName = "Kitchen" };
+            device.DeviceParameters.Add(new HostParameter("2", "ConfigID", new EIBA.EBD.DOMWrapper.Parameter(EtecBaseType.etsText, false), "00000000000000000000000000000000"));
+            device.DeviceParameters.Add(new HostParameter("101", "ChannelType_1", new EIBA.EBD.DOMWrapper.Parameter(EtecBaseType.etsEnum, false), 0));
+            device.DeviceParameters.Add(new HostParameter("112", "TravelTime_1", new EIBA.EBD.DOMWrapper.Parameter(EtecBaseType.etsUnsigned, false), 30));
+            HostComObject switchObject = new HostComObject(device, "CO_Ch1_Switch", 0, "Channel 1");
+            HostComObject statusObject = new HostComObject(device, "CO_Ch1_Status", 1, "Channel 1");
+            HostComObject positionObject = new HostComObject(device, "CO_Ch1_Position", 4, "Channel 1");
+            device.CommunicationObjects.AddRange(new[] { switchObject, statusObject, positionObject });
+            // another device of the host's project already uses 1/1/1
+            IGroupAddress taken = device.Project.MainGroups.Add(1, "").MiddleGroups.Add(1, "").GroupAddresses.Add(1, "Hall light");
+
+            // The editor's project: channel 1 a light, the brightness changed, and the communication
+            // objects of a project file loaded from another device (ProjectLoad fills them so): the
+            // switch renamed and sending on 1/1/1.
             DataCollection data = NewData();
             Project project = data.Project;
             project.Languages.Add(new Language("en", true));
-            project.Channels.Add(new Channel(project, data.Library) { Key = "Channel_01", IsActive = true, Value = "3" });
-            data.Library.ETSDevice.SetParameterValue("P-1", "7");
-            HostDevice device = new HostDevice();
+            project.Channels.Add(new Channel(project, data.Library) { Key = "Channel_1", Definition = data.Library.Channels[0], IsActive = true, Value = "1" });
+            data.Library.ETSDevice.SetParameterValue("5", "60");
+            CommunicationObject imported = new CommunicationObject("CO_Ch1_Switch") { Name = "Ceiling light", ConfigurationValid = true, WriteEnabled = true, CommunicationEnabled = true };
+            imported.Associations.Add(new Association { Send = true, GroupAddress = new GroupAddress("Hall light", null, new MiddleGroup("", null, new MainGroup("", null, 1), 1), 1) });
+            project.EtsDeviceCommunicationObjects.Add(imported);
             Ets3DeviceAdapter adapter = new Ets3DeviceAdapter(device, data);
-            project.ReadEtsParameters(adapter);
+            // GroupAddressWindow's OK with automatic group addresses from 1/1/0
+            adapter.CreateGroupAddresses = new GroupAddress("", null, new MiddleGroup("", null, new MainGroup("", null, 1), 1), 0);
 
-            // as the dialog's OK: the project into UserData, then the stream flushed into the device
+            Action<string, object[]> step = (name, args) => typeof(Ets3DeviceAdapter).GetMethod(name, Private).Invoke(adapter, args);
+            project.ConfigEncoderRefresh(data.Library);
+            adapter.Clear();
+            project.WriteEtsCommunicationObjects(adapter);
+            // the imported configuration differs from the device's: the user is asked and keeps it
+            Assert.True(adapter.CommunicationObjectConfigurationChanged);
+            project.SynchronizeETSParameters(adapter);
+            project.RefreshLocalizedItems();
+            project.ReadEtsParameters(adapter);
+            step("ExportParameters", new object[0]);
+            step("ExportVisibleCommunicationObjects", new object[0]);
+            step("GenerateGroupAddresses", new object[] { "Contouch" });
+            project.EtsDeviceCommunicationObjects.Clear();
             Assert.True(new ProjectSave().SaveToDeviceAsXml(data, adapter, adapter.UserData));
             adapter.UserData.Flush();
+            adapter.Dispose();
 
-            byte[] blob = (byte[])device.ReadExtData(BlobKey);
-            string xml = Encoding.UTF8.GetString(blob, 0, blob.Length - 1);
-            Assert.Contains("Channel_01", xml);
-            Assert.Equal(0, blob[blob.Length - 1]);
+            // Parameters: the channel type and the new configuration id; a hidden one is left alone.
+            Func<string, object> value = key => device.DeviceParameters.Single(p => p._Key == key).Value;
+            Assert.Equal(1m, value("101"));
+            Assert.Equal(data.Library.ETSDevice.DeviceParameters["2"].Value, value("2"));
+            Assert.NotEqual("00000000000000000000000000000000", value("2"));
+            Assert.Equal(30, value("112"));
+            // The imported object with its name, flags and the host's existing address.
+            Assert.Equal("Ceiling light", switchObject.Name);
+            Assert.True(switchObject.WriteEnabled && switchObject.CommunicationEnabled && !switchObject.ReadEnabled);
+            Assert.Same(taken, switchObject.Associations.Single());
+            // Objects without an address get the next free ones from the start address, named room.device.object.
+            Assert.Equal(new[] { "1/1/0 Kitchen.Contouch.Channel 1", "1/1/2 Kitchen.Contouch.Channel 1" },
+                new[] { statusObject, positionObject }.Select(o => Text(o.Associations.Single())));
 
-            // as the editor opening the device again: a new adapter's UserData holds the same blob
-            DataCollection loaded = NewData();
-            Ets3DeviceAdapter adapter2 = new Ets3DeviceAdapter(device, loaded);
-            Assert.Equal(blob, ((MemoryStream)adapter2.UserData).ToArray());
-            Assert.Equal("5", loaded.Library.ETSDevice.DeviceParameters["P-1"].Value);
+            // The blob, read as the editor opens the device again: ProjectSetup puts the saved
+            // brightness into the editor's device model (the load stops later, where WPF is needed).
+            data.Library.ETSDevice.SetParameterValue("5", "80");
+            new ProjectLoad(new DataCollection { WorkspaceOptions = data.WorkspaceOptions, Library = data.Library }).LoadProjectFromDevice(new Ets3DeviceAdapter(device, data));
+            Assert.Equal("60", data.Library.ETSDevice.DeviceParameters["5"].Value);
+        }
 
-            // LoadProjectFromDeviceAsXml reads the project and ProjectSetup writes its saved
-            // parameter values into the editor's device model. Under Mono the load ends after that
-            // step (the skin's pictures and SyncConfigEncoder need WPF), so the result is not asked.
-            ClosingMessageBoxes(() => new ProjectLoad(loaded).LoadProjectFromDevice(adapter2));
-            Assert.Equal("7", loaded.Library.ETSDevice.DeviceParameters["P-1"].Value);
+        private static string Text(IGroupAddress ga)
+        {
+            return ga.MiddleGroup.MainGroup.Address + "/" + ga.MiddleGroup.Address + "/" + ga.Address + " " + ga.Name;
         }
 
         [Fact]
@@ -163,58 +145,6 @@ namespace CTEdit.Tests.Plugin
             // a device object that keeps no extra data at all
             Ets3DeviceAdapter plain = new Ets3DeviceAdapter(new DeviceWithoutExtData(), data);
             Assert.Throws<ArgumentNullException>(() => plain.UserData);
-        }
-
-        [Fact]
-        public void ParametersAndCommunicationObjects_GoBetweenProjectAndDevice()
-        {
-            DataCollection data = NewData();
-            Project project = data.Project;
-            HostDevice device = new HostDevice { Project = new HostProject() };
-            HostComObject lightEts = new HostComObject(device, "O-0", 0, "Light") { CommunicationEnabled = true };
-            IGroupAddress ga123 = device.Project.MainGroups.Add(1, "").MiddleGroups.Add(2, "").GroupAddresses.Add(3, "Hall light");
-            lightEts.Associations.Add(ga123);
-            device.CommunicationObjects.Add(lightEts);
-            device.CommunicationObjects.Add(new HostComObject(device, "O-1", 1, "Temperature"));
-            Ets3DeviceAdapter adapter = new Ets3DeviceAdapter(device, data);
-
-            // device -> project: one object per object of the editor's device model, as the host has it
-            project.ReadEtsCommunicationObjects(adapter);
-            Assert.Equal(new[] { "O-0", "O-1" }, project.EtsDeviceCommunicationObjects.Select(c => c.Key));
-            CommunicationObject light = project.EtsDeviceCommunicationObjects[0];
-            Assert.Equal("Light", light.Name);
-            Assert.True(light.CommunicationEnabled);
-            Assert.Equal("1/2/3", Text(Assert.Single(light.Associations).GroupAddress));
-            Assert.Empty(project.EtsDeviceCommunicationObjects[1].Associations);
-
-            // project -> device, as the dialog's OK starts: unchanged objects are no change for the host
-            adapter.Clear();
-            project.WriteEtsCommunicationObjects(adapter);
-            Assert.Same(light, adapter.GetCommunicationObject("O-0"));
-            Assert.False(adapter.CommunicationObjectConfigurationChanged);
-            // an imported configuration that associates the second object is one
-            project.EtsDeviceCommunicationObjects[1].Associations.Add(new Association { Send = true, GroupAddress = Address(1, 2, 4) });
-            adapter.Clear();
-            project.WriteEtsCommunicationObjects(adapter);
-            Assert.True(adapter.CommunicationObjectConfigurationChanged);
-
-            // parameters: the editor's device model -> project lists; a known parameter keeps its object
-            project.ReadEtsParameters(adapter);
-            ETSParameter brightness = project.ETSParameters.Single(p => p.Key == "P-1");
-            Assert.Equal("5", brightness.Value);
-            data.Library.ETSDevice.SetParameterValue("P-1", "8");
-            project.ReadEtsParameters(adapter);
-            Assert.Same(brightness, project.ETSParameters.Single(p => p.Key == "P-1"));
-            Assert.Equal("8", brightness.Value);
-            Assert.Equal(new[] { "P-1", "P-2" }, project.ETSParameters2Save.Select(p => p.Key));
-
-            // before writing to the host the configuration id goes into the versioning parameter
-            project.SynchronizeETSParameters(adapter);
-            string configId = project.ConfigEncoder.ToETSParameterString();
-            Assert.False(string.IsNullOrEmpty(configId));
-            Assert.Equal(configId, data.Library.ETSDevice.DeviceParameters["P-2"].Value);
-            Assert.Equal(configId, project.ETSParameters2Save.Single(p => p.Key == "P-2").Value);
-            Assert.Equal("8", brightness.Value);
         }
 
         /// <summary>A host device object that does not keep extra data.</summary>
