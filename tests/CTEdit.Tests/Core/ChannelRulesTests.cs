@@ -9,7 +9,7 @@ namespace CTEdit.Tests.Core
     public class ChannelRulesTests
     {
         [Fact]
-        public void ChannelName_MissingInALanguage_OrUsedByAnotherActiveChannel_IsInvalid()
+        public void ChannelName_MissingInALanguage_UsedByAnotherActiveChannel_OrOver50Characters_IsInvalid()
         {
             var project = new Project(null, new WorkspaceOptions()) { ActiveLanguage = "de" };
             project.Languages.Add(new Language("de", true));
@@ -35,6 +35,13 @@ namespace CTEdit.Tests.Core
             Assert.True(light.IsChannelNameValid(out error, out message));
             Assert.False(error);
             Assert.Equal("", message);
+
+            // The editor allows at most 50 characters in each language.
+            light.Name = new string('x', 51);
+            Assert.False(light.IsChannelNameValid(out error, out message));
+            Assert.True(error);
+            Assert.StartsWith(new CultureInfo("de").DisplayName, message);
+            Assert.EndsWith("50", message);
         }
     }
 }

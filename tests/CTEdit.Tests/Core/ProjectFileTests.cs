@@ -1,16 +1,21 @@
 #if CTEDIT2
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Resources;
 using System.Xml;
 using CTEdit.Controls.Scheduler;
 using CTEdit.Core;
 using CTEdit.Persistence;
 using CTEdit.Tests.Data;
+using Ets.Plugin.Helper.ETS;
+using Ets.Plugin.Helper.Exceptions;
+using Ets.Plugin.Helper.Project.eib.Enumerations;
+using Ets3Log;
+using Log;
 using Xunit;
 
 namespace CTEdit.Tests.Core
@@ -21,6 +26,7 @@ namespace CTEdit.Tests.Core
     /// AttachSkin). Mono has no WPF: LibraryLoad.Load gets Library.xml through WPF, so its steps are
     /// called in its order; Skin.Load ends at the skin's pictures (WPF), so the workspace is given a
     /// skin of the name in its skin cache, as it holds one after the editor's first AttachSkin.
+    /// The new project also carries the scene rules of the Scenes tab.
     /// </summary>
     public class ProjectSaveLoadTests : IDisposable
     {
@@ -65,7 +71,8 @@ namespace CTEdit.Tests.Core
 
         /// <summary>
         /// A channel named in two languages, a page text, a scene, two scheduler scenarios (a
-        /// channel's and a named one with the scene) and an ETS parameter, saved to a file.
+        /// channel's and a named one with the scene), an ETS parameter and a communication object
+        /// with its group address, saved to a file.
         /// </summary>
         private string SaveProject()
         {
@@ -95,6 +102,14 @@ namespace CTEdit.Tests.Core
             project.SchedulerData.Scenarios.Add(channelScenario);
             project.SchedulerData.Scenarios.Add(sceneScenario);
             mData.Library.ETSDevice.SetParameterValue("5", "60");   // Brightness, default 80
+            // A communication object linked to a group address, as the plug-in imports it from ETS.
+            CommunicationObject switchObject = new CommunicationObject("CO_Ch1_Switch") { Function = "Switch", TransmissionPriority = TransmissionPriority.etecTPAlarm };
+            switchObject.Associations.Add(new Association
+            {
+                Send = true,
+                GroupAddress = new GroupAddress("Ceiling", null, new MiddleGroup("Light", null, new MainGroup("Ground floor", null, 1), 2), 3)
+            });
+            project.EtsDeviceCommunicationObjects.Add(switchObject);
 
             string file = Path.Combine(mDir, "saved", "Project.ctp");
             new ProjectSave().SaveToXml(mData, file, null);
@@ -131,7 +146,7 @@ namespace CTEdit.Tests.Core
         }
 
         [Fact]
-        public void SaveToXml_ThenLoadFromXmlUpToSyncConfigEncoderWhichNeedsWpf_GivesBackChannelsLanguagesPagesScenesSchedulerAndEtsParameters()
+        public void SaveToXml_ThenLoadFromXmlUpToSyncConfigEncoderWhichNeedsWpf_GivesBackChannelsLanguagesPagesScenesSchedulerEtsParametersAndCommunicationObjects()
         {
             string file = SaveProject();
             Assert.False(mData.Project.Modifiers.Modified);
@@ -169,26 +184,110 @@ namespace CTEdit.Tests.Core
             Assert.True(sceneScenario.Period.FridayActive);
             Assert.Same(scene, sceneScenario.Intervals.Single().Value);
 
+            CommunicationObject switchObject = loaded.EtsDeviceCommunicationObjects.Single();
+            Association association = switchObject.Associations.Single();
+            Assert.Equal(("CO_Ch1_Switch", "Switch", TransmissionPriority.etecTPAlarm, true),
+                         (switchObject.Key, switchObject.Function, switchObject.TransmissionPriority, association.Send));
+            GroupAddress address = association.GroupAddress;
+            Assert.Equal(("Ceiling", 3, "Light", 2, "Ground floor", 1), (address.Name, (int)address.Address, address.MiddleGroup.Name,
+                         (int)address.MiddleGroup.Address, address.MiddleGroup.MainGroup.Name, (int)address.MiddleGroup.MainGroup.Address));
+
             Assert.Equal("60", loaded.ETSParameters2Save.Single(p => p.Name == "Brightness").Value);
             Assert.Equal("60", mData.Library.ETSDevice.DeviceParameters["5"].Value);
             Assert.Equal("1", mData.Library.ETSDevice.DeviceParameters["4"].Value);   // an enumeration keeps its value too
         }
 
         [Fact]
-        public void LoadFromXml_FileAlteredAfterSaving_FailsTheChecksumWithTheContentError()
+        public void LoadFromXml_FileAlteredAfterSavingUnsignedOrMissing_FailsTheChecksumWithItsError()
         {
             string file = SaveProject();
             byte[] original = File.ReadAllBytes(file);
-            File.WriteAllText(file, File.ReadAllText(file).Replace("Ceiling", "Ceilinh"));
+            string text = File.ReadAllText(file);
             DataCollection opened = new DataCollection { WorkspaceOptions = mWorkspace, Library = mData.Library };
+            Func<string> error = () => Assert.Throws<Exception>(() => new ProjectLoad(opened).LoadFromXml(file, null)).Message;
 
-            Exception ex = Assert.Throws<Exception>(() => new ProjectLoad(opened).LoadFromXml(file, null));
-
-            Assert.Equal(new ResourceManager("CTEdit.Properties.Resources", typeof(ProjectLoad).Assembly).GetString("LoadErrorFileContentError"), ex.Message);
+            File.WriteAllText(file, text.Replace("Ceiling", "Ceilinh"));
+            Assert.Equal(CTEdit.Properties.Resources.LoadErrorFileContentError, error());
+            // The same file without the signature ProjectSave appends.
+            File.WriteAllText(file, text.Remove(text.LastIndexOf("<!--Checksum")));
+            Assert.Equal(CTEdit.Properties.Resources.LoadErrorFileContentError, error());
+            File.Delete(file);
+            Assert.Equal(CTEdit.Properties.Resources.LoadErrorFileNotFound, error());
             Assert.Null(opened.Project);
             // Put back, the file passes the check and loads up to the step that needs WPF.
             File.WriteAllBytes(file, original);
             Assert.True(StopsForWpf(() => new ProjectLoad(opened).LoadFromXml(file, null)));
+        }
+
+        [Fact]
+        public void LoadFromXml_Version8FileIsConvertedTo9_ANewerVersionIsRefused()
+        {
+            // A file of the editor's version 8: without the attributes version 9 added, signed as
+            // ProjectSave signs.
+            string file = SaveProject();
+            XmlDocument xml = new XmlDocument();
+            xml.Load(file);
+            xml.RemoveChild(xml.LastChild);   // the signature
+            xml.DocumentElement.RemoveAttribute("SDcardProgrammingRequired");
+            foreach (XmlElement layer in xml.SelectNodes("/ConTouch/Layers/Layer"))
+                layer.RemoveAttribute("IsInEditMode");
+            MethodInfo sign = typeof(XmlLib.Checksum).GetMethod("Write", BindingFlags.NonPublic | BindingFlags.Static);
+            Action<string> saveAsVersion = version =>
+            {
+                xml.DocumentElement.SetAttribute("Version", version);
+                xml.Save(file);
+                sign.Invoke(null, new object[] { file, XmlLib.Algorithm.CRC16_CCITT });
+            };
+
+            // ProjectSetup logs the version of the project it sets up; the plug-in's listener passes
+            // the log on to Trace.
+            StringWriter log = new StringWriter();
+            TextWriterTraceListener listener = new TextWriterTraceListener(log);
+            Trace.Listeners.Add(listener);
+            Logger.InitializeLogging(TraceLevel.Info, false, false, false, false, null, null, new ILogListener[] { new Ets3LogListener("CTEdit") });
+            try
+            {
+                saveAsVersion("8");
+                Assert.True(StopsForWpf(() => new ProjectLoad(mData).LoadFromXml(file, null)));
+            }
+            finally
+            {
+                Logger.InitializeLogging(TraceLevel.Off, false, false, false, false, null, null, null);
+                Trace.Listeners.Remove(listener);
+            }
+            Assert.Contains("ProjectSetup: load project version=9", log.ToString());
+
+            // The open project stays when the file is of a newer version than the editor's.
+            Project open = mData.Project;
+            saveAsVersion("10");
+            Assert.Throws<UnableToLoadProjectFileException>(() => new ProjectLoad(mData).LoadFromXml(file, null));
+            Assert.Same(open, mData.Project);
+        }
+
+        [Fact]
+        public void Scene_IsConsistentWithANameAndAValueForEachUsedChannel_AndTheTabKeepsValuesOfFormatsWithoutRange()
+        {
+            Project project = mData.Project;
+            Scene scene = new Scene("0", project, mData.Library);
+            project.Scenes.Add(scene);
+            // The Scenes tab gives each channel one entry per scene.
+            ChannelValue blind = scene.GetChannelValues(mData, "Channel_1");
+            Assert.Same(blind, scene.GetChannelValues(mData, "Channel_1"));
+
+            Assert.False(scene.IsConsistent());   // no name
+            scene.Name = "Evening";
+            Assert.False(scene.IsConsistent());   // no channel used
+            blind.IsUsed = true;
+            ChannelFunctionValue position = new ChannelFunctionValue { FunctionKey = "Ch1Position" };
+            blind.FunctionValues.Add(position);
+            Assert.False(scene.IsConsistent());   // a used channel without a value
+            position.Val = "150";
+            Assert.True(scene.IsConsistent());
+
+            // Selecting the tab validates the values; the shipped position format names no
+            // parameters for its range, so the value is left as it is.
+            project.ValidateChannelValues();
+            Assert.Equal("150", position.Val);
         }
     }
 }

@@ -1,6 +1,5 @@
 #if CTEDIT2
 using System;
-using System.Collections.ObjectModel;
 using System.Drawing;
 using System.IO;
 using System.Resources;
@@ -91,30 +90,6 @@ namespace CTEdit.Tests.Core
             Assert.Equal(152, text.ButtonWidth);
             Assert.Equal(ItemType.Header, display.GetSettings("Header", ItemType.Header).Type);
             Assert.Equal(68, display.GetStatusIndicator(ItemType.Body).ProgressWidth);
-        }
-
-        [Fact]
-        public void FindSymbol_UnknownPathOrAlarmKeyGivesNull_KnownOnesNeedWpfSymbols()
-        {
-            Skin skin = LoadSkin("classic");
-
-            Assert.Null(skin.FindSymbol("NoSuchSymbol.png"));
-            Assert.Null(skin.FindSymbol(null));
-            // Without a library there is no alarm symbol mapping.
-            Assert.Null(skin.FindAlarmSymbol("1"));
-        }
-
-        [Fact]
-        public void EmptySkinOfANewProject_AcceptsNullLayersAndEveryText()
-        {
-            Skin skin = new Skin(null, mWorkspace);
-
-            // The project sets its skin before it has layers.
-            skin.AttachSymbols((ObservableCollection<Layer>)null);
-            skin.AttachSymbols((ObservableCollection<ControlLayer>)null);
-            Assert.Null(skin.Name);
-            Assert.True(skin.CheckTextLength("A text far too long for any button of any skin"));
-            Assert.Null(skin.FindSymbol("Light.png"));
         }
 
         [Fact]

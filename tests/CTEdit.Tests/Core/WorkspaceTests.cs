@@ -25,11 +25,19 @@ namespace CTEdit.Tests.Core
         [Fact]
         public void InitFromPlugIn_ReadsTheSettingsFileOfThePluginFolder()
         {
+            // Without a settings file the plug-in runs with the defaults.
+            var ws = new WorkspaceOptions();
+            ws.InitFromPlugIn(_dir);
+            Assert.False(ws.DevelopmentMode);
+            Assert.False(ws.ETSDevelopmentMode);
+            Assert.Null(ws.GetGUILanguage());
+            Assert.Null(ws.UnpackedSkinsFolder);
+
             File.WriteAllText(Path.Combine(_dir, AppConfig.FILE_NAME),
                 "<AppConfig><DevelopmentMode>true</DevelopmentMode><ETSDevelopmentMode>1</ETSDevelopmentMode>" +
                 "<GUILanguage>de</GUILanguage><UnpackedSkinsFolder>|ApplicationData|/Skins</UnpackedSkinsFolder></AppConfig>");
 
-            var ws = new WorkspaceOptions();
+            ws = new WorkspaceOptions();
             ws.InitFromPlugIn(_dir);
 
             Assert.True(ws.IsPlugin);
@@ -40,18 +48,6 @@ namespace CTEdit.Tests.Core
             Assert.False(ws.ShowTestObjects);
             Assert.Equal("de", ws.GetGUILanguage());
             Assert.Equal(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "/Skins", ws.UnpackedSkinsFolder);
-        }
-
-        [Fact]
-        public void InitFromPlugIn_WithoutSettingsFile_RunsWithDefaults()
-        {
-            var ws = new WorkspaceOptions();
-            ws.InitFromPlugIn(_dir);
-
-            Assert.False(ws.DevelopmentMode);
-            Assert.False(ws.ETSDevelopmentMode);
-            Assert.Null(ws.GetGUILanguage());
-            Assert.Null(ws.UnpackedSkinsFolder);
         }
 
         [Fact]

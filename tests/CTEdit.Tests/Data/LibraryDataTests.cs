@@ -124,7 +124,7 @@ namespace CTEdit.Tests.Data
         }
 
         [Fact]
-        public void ShippedLibrary_FillsEveryPartOfTheLibrary()
+        public void ShippedLibrary_FillsEveryPartOfTheLibrary_InTheWorkspaceLanguage()
         {
             Library lib = Load("en").Library;
 
@@ -191,13 +191,9 @@ namespace CTEdit.Tests.Data
             Assert.Equal(new[] { 1, 2, 3, 4 }, lib.HeatingModes.Select(m => m.Value).ToArray());
             Assert.Equal("ConfigID", lib.VersioningETSParamName);
             Assert.Equal("WeatherStation", lib.FeatureDependencies.Single().ParameterKey);
-        }
 
-        [Fact]
-        public void WorkspaceLanguage_PicksTheLibraryAndDeviceTexts()
-        {
-            Library lib = Load("de").Library;
-
+            // The workspace language picks the texts of the library and of the device.
+            lib = Load("de").Library;
             Assert.Equal("Licht", lib.GetParameterValue("ChannelType", "1").Name);
             Assert.Equal("{0} ein/aus", lib.GetFunction("Ch1Switch").NameFormat);
             Assert.Equal("Kanal 1", lib.GetFunction("Ch1Switch").DeviceComObjects[0].Header);

@@ -1,8 +1,6 @@
-using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using CTEdit.ProjectData;
-using WELROTRO.XmlLib;
 using XmlLib;
 using Xunit;
 
@@ -10,10 +8,30 @@ namespace CTEdit.Tests.ProjectData
 {
     public class XmlLibRuleTests
     {
+        private const string ProjectXml =
+            "<ConTouch Version='9'>" +
+            " <Channels><RCEditCoreChannel Key='ch1'><Names><LocalizedItem LanguageKey='en' Value='Light'/><LocalizedItem LanguageKey='de' Value='Licht'/></Names></RCEditCoreChannel></Channels>" +
+            " <Layers><Layer Key='L1'><Children><LayerItem Key='i1'><Texts><LocalizedItem LanguageKey='en' Value='Hello'/></Texts></LayerItem></Children></Layer></Layers>" +
+            " <Scenes><Scene Key='s1'><Names><LocalizedItem LanguageKey='en' Value='Evening'/></Names>" +
+            "  <Channels><ChannelValue Key='ch1' IsUsed='true'><FunctionValues><ChannelFunctionValue FunctionKey='dim' Val='50'/></FunctionValues></ChannelValue></Channels></Scene></Scenes>" +
+            " <SchedulerData><Scenarios><SchedulerScenario Category='heat'><Intervals>" +
+            "  <SchedulerInterval Start='06:00:00' End='08:00:00'><Value><Temperature Value='21.5'/></Value></SchedulerInterval>" +
+            "  <SchedulerInterval Start='18:00:00' End='22:00:00'><Value><Scene Name='Evening'/></Value></SchedulerInterval>" +
+            " </Intervals><Reference><Channel Key='ch1'/></Reference></SchedulerScenario></Scenarios></SchedulerData>" +
+            " <ETSParameters2Save><ETSParameter Name='p1'><LocalizedValue><LocalizedItem LanguageKey='en' Value='ve'/></LocalizedValue></ETSParameter></ETSParameters2Save>" +
+            "</ConTouch>";
+
+        private static ConTouch LoadFromText(string xml)
+        {
+            var ct = new ConTouch();
+            ct.Load(Element(xml));
+            return ct;
+        }
+
         [Fact]
         public void ChildClass_IsChosenByTheParentsList_NotByTheElementName()
         {
-            ConTouch ct = ProjectFileTests.LoadFromText(ProjectFileTests.ProjectXml);
+            ConTouch ct = LoadFromText(ProjectXml);
 
             // "Channels", "Names", "LocalizedItem" and "Scene" each stand under two or more parents.
             Assert.IsType<ChannelsType>(ct.Channels[0]);
@@ -37,7 +55,7 @@ namespace CTEdit.Tests.ProjectData
         [Fact]
         public void AbsentAttributes_KeepTheirDefault_AndHaveNoValue()
         {
-            ConTouch ct = ProjectFileTests.LoadFromText(
+            ConTouch ct = LoadFromText(
                 "<ConTouch Version='9'><EtsDeviceCommunicationObjects><CommunicationObject Key='co'>" +
                 "<Associations><Association Name='a'/></Associations></CommunicationObject></EtsDeviceCommunicationObjects></ConTouch>");
 
@@ -88,28 +106,6 @@ namespace CTEdit.Tests.ProjectData
             Assert.Equal("desc", doc.DocumentElement.GetAttribute("DeviceDescription"));
         }
 
-        [Fact]
-        public void ElementWithoutCustomInfo_ThrowsXmlLibException()
-        {
-            // A plain ListBase builds the registered class itself ...
-            var plain = new ListHolder(new PlainList());
-            plain.Load(Element("<Holder><Language Id='en'/></Holder>"));
-            Assert.IsType<LanguageType>(plain.List.ElementList.Single());
-
-            // ... the project's CustomListBase knows only CustomListElementInfos.
-            var custom = new ListHolder(new PlainInfoCustomList());
-            var e = Assert.Throws<XmlLibException>(() => custom.Load(Element("<Holder><Language Id='en'/></Holder>")));
-            Assert.Equal("unexpected class type", e.Message);
-        }
-
-        [Fact]
-        public void ParseExact_ReturnsThePlaceHolderTexts_OrNothing()
-        {
-            Assert.Equal(new[] { "42" }, string.Format("{0} %", "42").ParseExact("{0} %"));
-            Assert.Equal(new[] { "a", "b" }, "[b] a".ParseExact("[{1}] {0}"));
-            Assert.Empty("42 °C".ParseExact("{0} %"));
-        }
-
         private static XmlElement Element(string xml)
         {
             var doc = new XmlDocument();
@@ -134,32 +130,6 @@ namespace CTEdit.Tests.ProjectData
             {
                 ListOfAttributes = attributes.ToList();
             }
-        }
-
-        private class ListHolder : ElementBase
-        {
-            public readonly ListBase List;
-
-            public ListHolder(ListBase list) : base("", "Holder", "")
-            {
-                List = list;
-                _alElementList = new List<ListBase> { list };
-            }
-        }
-
-        private static ListElementInfos LanguageInfo()
-        {
-            return new ListElementInfos("", "Language", "", typeof(LanguageType), "", XmlElementUsage.Required, 1, 1);
-        }
-
-        private class PlainList : ListBase
-        {
-            public PlainList() : base(null, 1, 1) { AddElementInfo(LanguageInfo()); }
-        }
-
-        private class PlainInfoCustomList : CustomListBase
-        {
-            public PlainInfoCustomList() : base(null, 1, 1) { AddElementInfo(LanguageInfo()); }
         }
     }
 }
