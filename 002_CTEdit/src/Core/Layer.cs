@@ -113,25 +113,8 @@ namespace CTEdit.Core
         }
 
         [DataMember]
-        public ObservableCollection<LayerItem> Childs { get; private set; }
-
-        /// <summary>
-        /// The items as the project checksum reads them: only a member whose type is marked
-        /// [Checksum] is written item by item, so that an edited item marks the project modified.
-        /// </summary>
-        [Checksum("Childs")]
-        private ChecksumItems ChecksumChilds
-        {
-            get { return new ChecksumItems(Childs); }
-        }
-
         [Checksum]
-        private class ChecksumItems : List<LayerItem>
-        {
-            public ChecksumItems(IEnumerable<LayerItem> items) : base(items)
-            {
-            }
-        }
+        public ObservableCollection<LayerItem> Childs { get; private set; }
 
         /// <summary>
         /// The home page is the first top page; the page tree keeps positions counted from 0.

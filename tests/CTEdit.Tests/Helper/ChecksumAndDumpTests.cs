@@ -32,6 +32,9 @@ namespace CTEdit.Tests.Helper
         {
             Project project = NewProject();
             Channel light = project.Channels[0];
+            DataCollection data = new DataCollection { Project = project, Library = project.Scenes[0].Library };
+            ChannelValue inScene = project.Scenes[0].GetChannelValues(data, light.Key);
+            inScene.FunctionValues.Add(new ChannelFunctionValue { FunctionKey = light.Definition.Functions[0].Key, Val = "1" });
             ProjectModifiers modifiers = project.Modifiers;
             modifiers.ResetModifiedAll();
             Assert.False(modifiers.Modified || modifiers.ETSModified);
@@ -40,8 +43,8 @@ namespace CTEdit.Tests.Helper
             light.Definition = null;
             Assert.False(modifiers.Modified);
 
-            // A scene edit changes the project; the bus target compares only the channels.
-            project.Scenes[0].Name = "Evening";
+            // A value inside a scene changes the project; the bus target compares only the channels.
+            inScene.FunctionValues[0].Val = "0";
             Assert.True(modifiers.Modified);
             Assert.False(modifiers.ETSModified);
 

@@ -153,8 +153,9 @@ namespace Ets.Plugin.Helper.ChecksumUtils
 				.ToArray();
 			foreach (var info in elements)
 			{
-				// A member whose declared type carries [Checksum] is written as a nested element,
-				// using the attribute name or else the member name.
+				// A member whose declared type carries [Checksum], or whose value is a collection
+				// (not a string), is written as a nested element, using the attribute name or else
+				// the member name; a collection's items go through the Enumerable branch below.
 				if (!typeChecksumAttributesCache.TryGetValue(info.Type, out ChecksumAttribute chksa))
 				{
 					chksa = info.Type
@@ -162,20 +163,21 @@ namespace Ets.Plugin.Helper.ChecksumUtils
 						.FirstOrDefault() as ChecksumAttribute;
 					typeChecksumAttributesCache.Add(info.Type, chksa);
 				}
-				if (chksa != null)
+				var value = info.GetValue(objectToExport);
+				if (chksa != null || (value is IEnumerable && !(value is string)))
 				{
-					var n = chksa.Name;
+					var n = chksa?.Name;
 					if (string.IsNullOrEmpty(n))
 					{
 						n = info.Name;
 					}
-					WriteElement(info.GetValue(objectToExport), n, current);
+					WriteElement(value, n, current);
 				}
 
 				// Every marked member is also written as an attribute with its invariant-culture
 				// text, so numbers hash the same in every culture.
 				Utils.AppendAttribute(
-					current, info.Name, Convert.ToString(info.GetValue(objectToExport), CultureInfo.InvariantCulture));
+					current, info.Name, Convert.ToString(value, CultureInfo.InvariantCulture));
 			}
 			//Enumeration
 			if (objectToExport is IEnumerable ie)
