@@ -138,6 +138,7 @@ namespace CTEdit.Controls
 
             foreach (Channel item in _ActiveProject.Channels)
             {
+                item.PropertyChanged -= item_PropertyChanged;
                 item.PropertyChanged += item_PropertyChanged;
 
                 bool exists = true;
@@ -466,6 +467,8 @@ namespace CTEdit.Controls
                 return;
 
             ProjectLoad.ProjectLoaded -= ProjectLoad_ProjectLoaded;
+
+            this.DetachChannelHandlers();
 
             _activeData.WorkspaceOptions.PropertyChanged -= Instance_PropertyChanged;
             langEditor.ItemUpdated -= langEditor_ItemUpdated;
@@ -936,8 +939,20 @@ namespace CTEdit.Controls
 
         // ProjectLoad
         // ===========
+        private void DetachChannelHandlers()
+        {
+            if (_ActiveProject == null)
+                return;
+
+            foreach (Channel item in _ActiveProject.Channels)
+            {
+                item.PropertyChanged -= item_PropertyChanged;
+            }
+        }
+
         private void ProjectLoad_ProjectLoaded(object sender, CTEdit.Persistence.ProjectEventArgs e)
         {
+            this.DetachChannelHandlers();
             _ActiveProject = e.Project;
             LoadData();
 
