@@ -739,9 +739,8 @@ namespace CTEdit.Controls.CommonControls
         #region protected properties (utils for derived classes). Value-Change-DecimalPoint
 
         /// <summary>
-        /// Only the integer parts are stepped, as text. Value's fractional text is kept as it is,
-        /// and Change's fractional part is not used. Example at two places: Value "2.50", Change
-        /// "1.00" gives 2 - 1 = 1, then "1" + ".50" = "1.50".
+        /// Value and Change are stepped as whole numbers scaled by DecimalPlaces, as text. Example
+        /// at two places: Value "2.50", Change "1.00" gives 250 - 100 = 150, then "1.50".
         /// </summary>
         string DecreaseValue()
         {
@@ -752,22 +751,20 @@ namespace CTEdit.Controls.CommonControls
             }
             string integerValue = Value;
             string integerChange = Change;
-            string fractional = "";
             // With DecimalPlaces 0 the whole strings are parsed, so they must hold integer text.
             if(DecimalPlaces > 0)
             {
-                integerValue = GetIntegerValue(Value); 
-                integerChange = GetIntegerValue(Change);
-                fractional = GetFractionalValue(Value);
+                integerValue = ToScaledInteger(Value); 
+                integerChange = ToScaledInteger(Change);
             }
             
             // Both parts are parsed as base-10 text.
             BigInteger valueInt = new BigInteger(integerValue, 10);
             BigInteger changeInt = new BigInteger(integerChange, 10);
             BigInteger result = valueInt - changeInt;
-            if(!String.IsNullOrEmpty(fractional))
+            if(DecimalPlaces > 0)
             {
-                return result.ToString() + fractional;
+                return FromScaledInteger(result.ToString());
             }
             return result.ToString(); ;
         }
@@ -782,23 +779,49 @@ namespace CTEdit.Controls.CommonControls
             }
             string integerValue = Value;
             string integerChange = Change;
-            string fractional = "";
             if(DecimalPlaces > 0)
             {
-                integerValue = GetIntegerValue(Value); 
-                integerChange = GetIntegerValue(Change);
-                fractional = GetFractionalValue(Value);
+                integerValue = ToScaledInteger(Value); 
+                integerChange = ToScaledInteger(Change);
             }
 
             BigInteger valueInt = new BigInteger(integerValue, 10);
             BigInteger changeInt = new BigInteger(integerChange, 10);
             BigInteger result = valueInt + changeInt;
-            if (!String.IsNullOrEmpty(fractional))
+            if (DecimalPlaces > 0)
             {
-                return result.ToString() + fractional;
+                return FromScaledInteger(result.ToString());
             }
             return result.ToString();
 
+        }
+
+        // Returns the text as integer text scaled by DecimalPlaces, e.g. "-0.5" at two places gives "-050".
+        private string ToScaledInteger(string value)
+        {
+            string separator = CultureInfo.CurrentCulture.NumberFormat.CurrencyDecimalSeparator;
+            string fraction = GetFractionalValue(value);
+            if (!string.IsNullOrEmpty(fraction))
+            {
+                fraction = fraction.Substring(separator.Length);
+            }
+            fraction = (fraction ?? "").PadRight(DecimalPlaces, '0').Substring(0, DecimalPlaces);
+            return GetIntegerValue(value) + fraction;
+        }
+
+        // Inserts the separator back into integer text scaled by DecimalPlaces, e.g. "-50" at two places gives "-0.50".
+        private string FromScaledInteger(string digits)
+        {
+            bool negative = digits.StartsWith("-");
+            if (negative)
+            {
+                digits = digits.Substring(1);
+            }
+            digits = digits.PadLeft(DecimalPlaces + 1, '0');
+            int split = digits.Length - DecimalPlaces;
+            string text = digits.Substring(0, split)
+                + CultureInfo.CurrentCulture.NumberFormat.CurrencyDecimalSeparator + digits.Substring(split);
+            return negative ? "-" + text : text;
         }
 
         /// <summary>
