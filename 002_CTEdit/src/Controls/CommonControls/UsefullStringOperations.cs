@@ -79,15 +79,20 @@ namespace CTEdit.Controls.CommonControls
                     string firstFrac = NumericUpDown.GetFractionalValue(first);
                     string secondFrac = NumericUpDown.GetFractionalValue(second);
 
-                    // A fractional part that fails to parse counts as 0.
-                    double firstFracDouble;
-                    double.TryParse(firstFrac, out firstFracDouble);
-                    double secondFracDouble;
-                    double.TryParse(secondFrac, out secondFracDouble);
+                    // The fractional digits are padded to the same length and compared digit by
+                    // digit. For negative numbers the order is reversed.
+                    firstFrac = firstFrac ?? string.Empty;
+                    secondFrac = secondFrac ?? string.Empty;
+                    int fracLength = Math.Max(firstFrac.Length, secondFrac.Length);
+                    int fracCompare = string.CompareOrdinal(firstFrac.PadRight(fracLength, '0'), secondFrac.PadRight(fracLength, '0'));
+                    bool firstNegative = first.Contains("-");
+                    bool secondNegative = second.Contains("-");
 
-                    if (firstFracDouble > secondFracDouble)
-                        return true;
-                    else return false;
+                    if (firstNegative != secondNegative)
+                        return secondNegative;
+                    if (firstNegative)
+                        return fracCompare < 0;
+                    else return fracCompare > 0;
                 }
             }
             else if (first.Contains(culture.NumberFormat.CurrencyDecimalSeparator) && !second.Contains(culture.NumberFormat.CurrencyDecimalSeparator))
