@@ -157,7 +157,10 @@ namespace CTEdit.Controls
             btnDel.IsEnabled = mGrid.Records.Count > 1;
 
             // Reset active cell.
-            mGrid.ActiveCell = mGrid.RecordManager.Sorted[mGrid.ActiveRecord.Index].Cells[0];
+            if (mGrid.ActiveRecord != null)
+            {
+                mGrid.ActiveCell = mGrid.RecordManager.Sorted[mGrid.ActiveRecord.Index].Cells[0];
+            }
         }
 
         private void btnAdd_Click(object sender, RoutedEventArgs e)
