@@ -60,7 +60,7 @@ namespace CTEdit.Controls
         {
             // The name box fills the width left after the state item and the close button. For
             // example, a control 200 wide with two 20-wide items gives a 160-wide text box.
-            sceneName.Width = e.NewSize.Width - sceneStateItem.Width - CloseSceneButton.Width;
+            sceneName.Width = Math.Max(0, e.NewSize.Width - sceneStateItem.Width - CloseSceneButton.Width);
         }
 
         public StateItemControl sceneStateItem
