@@ -337,9 +337,9 @@ namespace CTEdit.Controls
                     if (ctr != null && ctr.GetType() == typeof(SceneNameControl))
                     {
                         ctr.Focus();
-                        // The check is Count > 1 but the focus goes to Children[2], so a panel
-                        // with exactly two children would throw here.
-                        if (((SceneNameControl)ctr).sceneNamePannel.Children.Count > 1)
+                        // The focus goes to Children[2], so the panel needs more than two
+                        // children.
+                        if (((SceneNameControl)ctr).sceneNamePannel.Children.Count > 2)
                         {
                             ((SceneNameControl)ctr).sceneNamePannel.Children[2].Focus();
                         }
@@ -356,9 +356,8 @@ namespace CTEdit.Controls
             }
             foreach (Channel channel in this._ActiveProject.Channels)
             {
-                // IsActive is read with .Value, so a channel whose IsActive is null throws here,
-                // unlike the HasValue check in LoadData.
-                if (channel.IsActive.Value)
+                // A channel whose IsActive is null counts as inactive, as in LoadData.
+                if (channel.IsActive.HasValue && channel.IsActive.Value)
                 {
                     Label chNameCtr = this.FindChannelName(channel);
                     if (chNameCtr != null)
@@ -677,9 +676,9 @@ namespace CTEdit.Controls
 
         private void OnHeaderContextMenuOpening(object sender, ContextMenuEventArgs e)
         {
-            // Only fields with an index above 1 get the duplicate and delete menu. Each item's Tag
+            // Only scene fields get the duplicate and delete menu. Each item's Tag
             // carries the field index, which GetSceneFromField turns back into a scene.
-            if (((DataItemPresenter)((sender as LabelPresenter))).Field.Index > 1)
+            if (((DataItemPresenter)((sender as LabelPresenter))).Field.Index > 1 && GetSceneFromField(((DataItemPresenter)((sender as LabelPresenter))).Field.Index) != null)
             {
                 ContextMenu menu = new ContextMenu();
                 MenuItem item = new MenuItem();
