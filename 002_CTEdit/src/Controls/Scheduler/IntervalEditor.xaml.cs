@@ -39,8 +39,7 @@ namespace CTEdit.Controls.Scheduler
             this.DataContextChanged += new DependencyPropertyChangedEventHandler(IntervalEditor_DataContextChanged);
             Type editorType = IntervalValueType;
 
-            // An editor is built here and again on Loaded. Loaded also hooks its
-            // ContentValueChanged.
+            // An editor is built here. Loaded hooks its ContentValueChanged.
             FrameworkElement editor = EditorManager.CreateEditors(editorType);            
             AddIntervalEditor(editor);
         }
@@ -236,9 +235,8 @@ namespace CTEdit.Controls.Scheduler
             // keep reacting to the workspace singleton.
             SchedulerWorkspace.Instance.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(Scheduler_PropertyChanged);
             this.DataContext = SchedulerWorkspace.Instance.SelectedInterval;
-            Type editorType = IntervalValueType;
 
-            FrameworkElement editor = EditorManager.CreateEditors(editorType);
+            FrameworkElement editor = ValueEditorDock.Children[ValueEditorDock.Children.Count - 1] as FrameworkElement;
 
             // The handler is removed before it is added, so repeated Loaded events do not attach
             // it twice.
