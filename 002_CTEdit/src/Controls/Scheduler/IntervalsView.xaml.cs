@@ -245,19 +245,20 @@ namespace CTEdit.Controls.Scheduler
                 }
                 
                 // An interval running past the visible end is cut at the end, measured from its
-                // own start; if the start was also cut, this duration replaces the one above.
+                // drawn start, which is the range start if the start was also cut.
                 if (TimeSpan.Compare(SchedulerWorkspace.Instance.Timeline.End, si.Start) > 0 && TimeSpan.Compare(SchedulerWorkspace.Instance.Timeline.End, si.End) < 0)
                 {
-                    if (SchedulerWorkspace.Instance.Timeline.End.Minutes < si.Start.Minutes)
+                    TimeSpan clipStart = startAdjusted ? SchedulerWorkspace.Instance.Timeline.Start : si.Start;
+                    if (SchedulerWorkspace.Instance.Timeline.End.Minutes < clipStart.Minutes)
                     {
-                        hour = SchedulerWorkspace.Instance.Timeline.End.Hours - si.Start.Hours -1;
-                        minute = (SchedulerWorkspace.Instance.Timeline.End.Minutes + 60) - si.Start.Minutes;
+                        hour = SchedulerWorkspace.Instance.Timeline.End.Hours - clipStart.Hours -1;
+                        minute = (SchedulerWorkspace.Instance.Timeline.End.Minutes + 60) - clipStart.Minutes;
                         time = new TimeSpan(hour, minute, 0);
                     }
                     else
                     {
-                        hour = SchedulerWorkspace.Instance.Timeline.End.Hours - si.Start.Hours;
-                        minute = SchedulerWorkspace.Instance.Timeline.End.Minutes - si.Start.Minutes;
+                        hour = SchedulerWorkspace.Instance.Timeline.End.Hours - clipStart.Hours;
+                        minute = SchedulerWorkspace.Instance.Timeline.End.Minutes - clipStart.Minutes;
                         time = new TimeSpan(hour, minute, 0);
                     }
                 }
