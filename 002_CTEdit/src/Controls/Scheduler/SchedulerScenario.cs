@@ -378,6 +378,7 @@ namespace CTEdit.Controls.Scheduler
             SchedulerInterval lastTime;
             SchedulerInterval firstTime;
             SchedulerInterval insert;
+            SchedulerInterval cut = null;
             int bigger;
             int smaller;
 
@@ -394,6 +395,7 @@ namespace CTEdit.Controls.Scheduler
                     si = new SchedulerInterval(_intervals[i].Start, interval.Start, _intervals[i].Value);
                     _intervals.RemoveAt(i);
                     _intervals.Insert(i, si);
+                    cut = si;
                     ret = true;
                     index1 = i;
                     break;
@@ -448,6 +450,10 @@ namespace CTEdit.Controls.Scheduler
             if (index1 == 0 && index2 != 0)
             {
                 RemoveIntervals(0, 0);
+            }
+            if (cut != null && start < end)
+            {
+                _intervals.Insert(_intervals.IndexOf(cut) + 1, interval);
             }
 
             return ret;
