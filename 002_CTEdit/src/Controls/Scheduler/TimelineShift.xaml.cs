@@ -13,8 +13,8 @@ namespace CTEdit.Controls.Scheduler
         public TimelineShift()
         {
             InitializeComponent();
-            this.timelineShiftLeft.IsEnabled = false;
-            this.timelineShiftRight.IsEnabled = false;
+            this.timelineShiftLeft.IsEnabled = true;
+            this.timelineShiftRight.IsEnabled = true;
         }
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
@@ -86,13 +86,13 @@ namespace CTEdit.Controls.Scheduler
                 {
                     if (SchedulerWorkspace.Instance.Timeline.Start.Hours == 0)
                     {
-                        timeLine.Start = this.StepTimeDown(SchedulerWorkspace.Instance.Timeline.Start,
+                        timeLine.End = this.StepTimeDown(SchedulerWorkspace.Instance.Timeline.End,
                             SchedulerWorkspace.Instance.Timeline.Start.Hours);
                     }
                     else
                     {
                         timeLine.End = this.StepTimeDown(SchedulerWorkspace.Instance.Timeline.End,
-                            SchedulerWorkspace.Instance.NavigationStep);
+                            SchedulerWorkspace.Instance.Timeline.Start.Hours);
                     }
                 }
                 else
