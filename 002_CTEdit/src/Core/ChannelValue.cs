@@ -135,8 +135,8 @@ namespace CTEdit.Core {
         Channel ch = mProject.GetChannel(this.ChannelKey);
         if (ch == null)
           throw new Exception("Channel '" + ChannelKey + "' not found!");
-        // Throws if DependencyMin is null while DependencyMax is set.
-        if (fmt.DependencyMin.Equals(fmt.DependencyMax))
+        // Both dependencies may name the same parameter; either of them may be null.
+        if (string.Equals(fmt.DependencyMin, fmt.DependencyMax))
         {
           Ets.Plugin.Helper.Project.eib.DeviceParameter.DeviceParameter rangeParam = ch.GetDevParameter(fmt.DependencyMin);
           if (rangeParam != null)
