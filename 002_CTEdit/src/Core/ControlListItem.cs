@@ -42,17 +42,16 @@ namespace CTEdit.Core
         public bool IsLanguageDependent { get; set; }
 
         /// <summary>
-        /// Copies only Text and SymbolPath. FileNames, IconID and IsLanguageDependent start at
-        /// their defaults.
+        /// Copies Text, SymbolPath, FileNames, IconID and IsLanguageDependent.
         /// </summary>
         public object Clone()
         {
-            return new ControlListItem(mProject) { Text = Text, SymbolPath = SymbolPath };
+            return new ControlListItem(mProject) { Text = Text, SymbolPath = SymbolPath, FileNames = FileNames, IconID = IconID, IsLanguageDependent = IsLanguageDependent };
         }
 
         public ControlListItem Clone(Project newProject)
         {
-            return new ControlListItem(newProject) { Text = Text, SymbolPath = SymbolPath };
+            return new ControlListItem(newProject) { Text = Text, SymbolPath = SymbolPath, FileNames = FileNames, IconID = IconID, IsLanguageDependent = IsLanguageDependent };
         }
     }
 }
