@@ -54,16 +54,15 @@ namespace CTEdit.Core {
             this._LocalizedValue = new LocalizedResource();
         }
         /// <summary>
-        /// The key and name are assigned before the localization flag is set. Value is therefore
-        /// written through the non-localized path, landing in _Value even when useLocalization is
-        /// true.
+        /// The localization flag is set before Value is assigned, so Value is written through the
+        /// path that matches useLocalization.
         /// </summary>
         public ETSParameter(String key, String name, String value, Boolean useLocalization, Project mProject) : this(mProject)
         {
             this.Key = key;
             this.Name = name;
-            this.Value = value;
             this._UseLocalization = useLocalization;
+            this.Value = value;
         }
 
         #endregion
@@ -167,9 +166,9 @@ namespace CTEdit.Core {
         /// </summary>
         public object Clone()
         {
-            // The non-localized _Value is not copied. A clone of a non-localized parameter
-            // therefore has a null Value.
+            // Both the non-localized _Value and the localized values are copied.
             ETSParameter cTETSParameter = new ETSParameter(this.mProject);
+            cTETSParameter._Value = this._Value;
             cTETSParameter.Key = this.Key; // _Key
             cTETSParameter.Name = this.Name; // _Name
             cTETSParameter._UseLocalization = this._UseLocalization;
