@@ -179,6 +179,7 @@ namespace CTEdit.Core
             }
             else if (e.Action == NotifyCollectionChangedAction.Reset)
             {
+                _ETSParametersIndex.Clear();
                 if (_ETSParameters != null)
                 {
                     foreach (ETSParameter p in _ETSParameters) _ETSParametersIndex.Add(p.Key, p);
