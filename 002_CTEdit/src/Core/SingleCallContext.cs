@@ -117,7 +117,7 @@ namespace CTEdit.Core
             /// </summary>
             internal void Call()
             {
-                foreach (CallOnceHandle c in m_callStack.Keys)
+                foreach (CallOnceHandle c in new List<CallOnceHandle>(m_callStack.Keys))
                 {
                     try
                     {
