@@ -61,7 +61,7 @@ namespace CTEdit.Core
         }
         public static void SaveWindowLayout(UserControl window)
         {
-            if (window is RCUserControl rcUserControl)
+            if (window is RCUserControl rcUserControl && rcUserControl.ActiveData != null)
             {
                 string directory = WindowLayout.GetLayoutDirectory(rcUserControl.ActiveData.WorkspaceOptions);
                 // The directory ends with a separator, so GetDirectoryName returns the Layout
