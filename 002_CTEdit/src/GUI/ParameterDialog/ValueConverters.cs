@@ -49,6 +49,8 @@ namespace CTEdit.GUI.ParameterDialog
 
     public class StringToParameterSymbolConverter:IValueConverter
     {
+        private readonly Dictionary<ParameterSymbol, int> placeholders = new Dictionary<ParameterSymbol, int>();
+
         #region IValueConverter Members
 
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
@@ -62,7 +64,7 @@ namespace CTEdit.GUI.ParameterDialog
             ParameterSymbol valx = ValueInItems(combo.ItemsSource, int.Parse((string)value));
             
             // An index with no matching item gets a placeholder symbol with a transparent image,
-            // appended to the combo's own list so later lookups find it.
+            // appended to the combo's own list and remembered with its value for later lookups.
             if (valx == null)
             {
                 // The pack URI is built from the running assembly's name so the image resolves
@@ -70,8 +72,14 @@ namespace CTEdit.GUI.ParameterDialog
                 string str = Assembly.GetAssembly(this.GetType()).GetName().Name;
                 string uri = "/" + str + ";component/ParameterDialog/Images/transparent.png";
                 List<ParameterSymbol> list = combo.ItemsSource as List<ParameterSymbol>;
-                valx = new ParameterSymbol(long.Parse((string)value), uri); 
-                list.Add(valx);
+                int index = int.Parse((string)value);
+                valx = placeholders.Where(p => p.Value == index && list.Contains(p.Key)).Select(p => p.Key).FirstOrDefault();
+                if (valx == null)
+                {
+                    valx = new ParameterSymbol(long.Parse((string)value), uri); 
+                    list.Add(valx);
+                    placeholders[valx] = index;
+                }
             }
             return valx;
         }
@@ -85,7 +93,7 @@ namespace CTEdit.GUI.ParameterDialog
             List<ParameterSymbol> list = combo.ItemsSource as List<ParameterSymbol>;
             // A null or non-List ItemsSource, or an item not in the list, converts back to null.
             if ((list!=null) && list.Contains((ParameterSymbol) value))
-                return list.IndexOf((ParameterSymbol)value);
+                return (value != null && placeholders.ContainsKey((ParameterSymbol)value)) ? placeholders[(ParameterSymbol)value] : list.IndexOf((ParameterSymbol)value);
             else 
                 return null;
         }
