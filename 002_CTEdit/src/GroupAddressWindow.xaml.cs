@@ -64,8 +64,8 @@ namespace CTEdit
 
         private void CheckCorrectAddress( TextBox box, short minValue, short maxValue )
         {
-            // If parsing fails, the value stays at minValue and takes the in-range return below,
-            // so the text is left as typed; an empty field is filled with 0 on LostFocus instead.
+            // If parsing fails, a non-empty field is reset to minValue; an empty field is
+            // filled with 0 on LostFocus instead.
             short address = minValue;
 
             try
@@ -75,6 +75,9 @@ namespace CTEdit
             catch( System.Exception ex )
             {
                 _log.LogByLine( System.Diagnostics.TraceLevel.Error, "RCEdit\\RCEdit\\GroupAddressWindow.xaml.cs", 86u, ex, "exception caught", new object[0] );
+                if( !string.IsNullOrEmpty( box.Text ) )
+                    box.Text = minValue.ToString();
+                return;
             }
 
             if( address < minValue )
