@@ -119,8 +119,8 @@ namespace CTEdit.Layer_GUI
 				// Try Layer
 				var cls = _activeData.Library.GetControlLayers("Channel",
 					channel.Definition.ParameterType, channel.Value, channel);
-				// Uses the non-short-circuit &, so cls.Count is evaluated even when cls is null.
-				if (null != cls & cls.Count > 0)
+				// Uses the short-circuit &&, so cls.Count is evaluated only when cls is not null.
+				if (null != cls && cls.Count > 0)
 				{
 					ControlLayer controlLayer = cls[0];
 					FunctionGUIReference func_ref = new FunctionGUIReference(controlLayer, _activeData.Project, channel);
