@@ -390,7 +390,7 @@ public partial class Layers : UserControl
             ((TextBox)sender).MoveFocus(new TraversalRequest(FocusNavigationDirection.Down));
         }
         if (e.Key == Key.Tab && Keyboard.Modifiers != ModifierKeys.Shift) {
-            drawingCanvas.MoveFocus(new TraversalRequest(FocusNavigationDirection.Previous));
+            drawingCanvas.MoveFocus(new TraversalRequest(FocusNavigationDirection.Next));
             e.Handled = true;
         }
     }
