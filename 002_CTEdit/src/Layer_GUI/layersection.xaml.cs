@@ -418,13 +418,21 @@ namespace CTEdit.Layer_GUI
             switch (e.Action)
             {
                 case NotifyCollectionChangedAction.Move:
+                    // Every layer between the old and new index takes its new index as position.
+                    for (int i = Math.Min(e.OldStartingIndex, e.NewStartingIndex); i <= Math.Max(e.OldStartingIndex, e.NewStartingIndex); i++)
+                    {
+                        mUsedLayers[i].LayerGuiPosition = i;
+                    }
+                    ReassignTargetLayer();
+                    break;
+
                 case NotifyCollectionChangedAction.Add:
 
 
                     // Sets/Updates layers position to its GUI position
                     foreach (Layer l in e.NewItems)
                     {
-                        // For Move and Add, only the items in NewItems get their position set to
+                        // For Add, only the items in NewItems get their position set to
                         // their current index. Items shifted by the change are not renumbered
                         // here.
                         int pos = mUsedLayers.IndexOf(l);
