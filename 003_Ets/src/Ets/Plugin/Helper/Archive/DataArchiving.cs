@@ -105,9 +105,10 @@ namespace Ets.Plugin.Helper.Archive
                                 totalSize += fi.Length;
 
                                 string subPath = "";
-                                if (fi.DirectoryName.Length > sourcePath.Length + 1)
+                                if (fi.DirectoryName.Length > sourcePath.Length)
                                 {
-                                    subPath = fi.DirectoryName.Substring(sourcePath.Length + 1);
+                                    subPath = fi.DirectoryName.Substring(sourcePath.Length).TrimStart(
+                                        System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar);
                                 }
 
                                 string dirToCopy = System.IO.Path.Combine(destinationPath, subPath);
@@ -211,9 +212,10 @@ namespace Ets.Plugin.Helper.Archive
                 foreach (System.IO.FileInfo fi in files)
                 {
                     string subPath = "";
-                    if (fi.DirectoryName.Length > sourcePath.Length + 1)
+                    if (fi.DirectoryName.Length > sourcePath.Length)
                     {
-                        subPath = fi.DirectoryName.Substring(sourcePath.Length + 1);
+                        subPath = fi.DirectoryName.Substring(sourcePath.Length).TrimStart(
+                            System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar);
                     }
 
                     string dirToCopy = System.IO.Path.Combine(destinationPath, subPath);
@@ -290,9 +292,10 @@ namespace Ets.Plugin.Helper.Archive
                 foreach (System.IO.FileInfo fi in files)
                 {
                     string subPath = "";
-                    if (fi.DirectoryName.Length > sourcePath.Length + 1)
+                    if (fi.DirectoryName.Length > sourcePath.Length)
                     {
-                        subPath = fi.DirectoryName.Substring(sourcePath.Length + 1);
+                        subPath = fi.DirectoryName.Substring(sourcePath.Length).TrimStart(
+                            System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar);
                     }
 
                     string dirToCopy = System.IO.Path.Combine(destinationPath, subPath);
