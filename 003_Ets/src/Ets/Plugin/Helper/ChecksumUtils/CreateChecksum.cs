@@ -143,6 +143,10 @@ namespace Ets.Plugin.Helper.ChecksumUtils
 		private static void WriteElement(object objectToExport, string name, XmlElement xmlParent)
 		{
 			var current = Utils.AppendElement(xmlParent, name);
+			if (objectToExport == null)
+			{
+				return;
+			}
 			var type = objectToExport.GetType();
 			// Members are sorted by name so that XML order, and therefore the hash, does not
 			// depend on reflection order.
