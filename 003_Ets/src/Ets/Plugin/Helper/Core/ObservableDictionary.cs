@@ -22,10 +22,9 @@ namespace Ets.Plugin.Helper.Core
 		
 		public new bool Remove(TKEY key)
 		{
-			// The indexer throws for a missing key before Remove runs, so Remove never returns
-			// false for a missing key.
-			TVALUE val = this[key];
-			if (base.Remove(key))
+			// A missing key makes Remove return false without raising an event.
+			TVALUE val;
+			if (TryGetValue(key, out val) && base.Remove(key))
 			{
 				OnDictionaryChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove,
 				                                                 new KeyValuePair<TKEY,TVALUE>(key, val)));
