@@ -24,6 +24,13 @@ namespace Ets.Plugin.Helper.Project.eib.DeviceParameter
         {
             this.ValueParameters.CollectionChanged += new NotifyCollectionChangedEventHandler(ValueParameters_CollectionChanged);
         }
+        [OnDeserialized]
+        private void OnDeserialized(StreamingContext context)
+        {
+            this.ValueParameters.CollectionChanged += new NotifyCollectionChangedEventHandler(ValueParameters_CollectionChanged);
+            foreach (DeviceParameter item in this.ValueParameters)
+                item.PropertyChanged += new PropertyChangedEventHandler(dp_PropertyChanged);
+        }
         internal TopParameter(string name, string description) : this()
         {
             this.Name = name;
@@ -52,8 +59,8 @@ namespace Ets.Plugin.Helper.Project.eib.DeviceParameter
 
         void ValueParameters_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            // Only Add and Remove change subscriptions; the other actions leave existing handlers
-            // in place.
+            // Add, Remove and Replace change subscriptions; after Reset, items no longer in the
+            // collection are released when they next raise a change.
             switch (e.Action)
             {
                 case NotifyCollectionChangedAction.Add:
@@ -73,6 +80,13 @@ namespace Ets.Plugin.Helper.Project.eib.DeviceParameter
                         }
                     break;
                 case NotifyCollectionChangedAction.Replace:
+                    if (e.OldItems != null)
+                        foreach (DeviceParameter oldItem in e.OldItems)
+                            oldItem.PropertyChanged -= new PropertyChangedEventHandler(dp_PropertyChanged);
+                    if (e.NewItems != null)
+                        foreach (DeviceParameter newItem in e.NewItems)
+                            newItem.PropertyChanged += new PropertyChangedEventHandler(dp_PropertyChanged);
+                    break;
                 case NotifyCollectionChangedAction.Move:
                 case NotifyCollectionChangedAction.Reset:
                     break;
@@ -84,6 +98,12 @@ namespace Ets.Plugin.Helper.Project.eib.DeviceParameter
         /// </summary>
         void dp_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
+            DeviceParameter dp = sender as DeviceParameter;
+            if (dp != null && !this.ValueParameters.Contains(dp))
+            {
+                dp.PropertyChanged -= new PropertyChangedEventHandler(dp_PropertyChanged);
+                return;
+            }
             OnPropertyChanged("Updated");
         }
     }
