@@ -116,6 +116,11 @@ namespace Ets.Plugin.Helper.RcEditUnitTests
 				XmlAttribute recursion = this._doc.CreateAttribute(@"RecusionBreak");
 				recursion.Value = @"true";
 				elRecursion.Attributes.Append(recursion);
+				if (exportFullObject == true)
+				{
+					this.DictObjects.Remove(obj);
+					this.CurrentId--;
+				}
 				if (this.ExceptionOnReachingDepth == true)
 					throw new Exception();
 				return;
