@@ -140,9 +140,16 @@ namespace Ets.Plugin.Helper
                         {
                             // Einen anderen XmlLang Wert gefunden, deshalb solange lesen wie wir keinen
                             // Knoten mit einem XmlLang Wert finden oder beim nächsten Knoten ist.
+                            if (!this.IsEmptyElement)
+                            {
+                                int depth = this.Depth;
+                                while (base.Read() && this.Depth > depth)
+                                {
+                                }
+                            }
                             retValue = this.Read();
-                            // A rejected element is stepped over by calling this same Read again,
-                            // so rejected elements that follow each other are skipped recursively.
+                            // A rejected element's content and end tag are passed over, then this same
+                            // Read is called again, so rejected elements that follow each other are skipped recursively.
                             // Skip runs only when that read reports no further node.
                             if (!retValue)
                             {
