@@ -34,9 +34,9 @@ namespace IconConverter
 
         internal void PackToDir(string outputPath, BinaryReader hexFileReader)
         {
-            // The output path is treated as the full target file name, not as a folder, and any
-            // existing file is overwritten.
-            string fullFilename = outputPath;
+            // Writes into the folder under the fixed name rc.bin, and any existing file is
+            // overwritten.
+            string fullFilename = Path.Combine(outputPath, FWFILENAME);
             using (BinaryWriter outputFileWrite = new BinaryWriter(File.Open(fullFilename, FileMode.Create)))
             {
 
