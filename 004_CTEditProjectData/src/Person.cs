@@ -145,7 +145,7 @@ using XmlLib;
                 this.AddNewFunctionValues();
             // The new value is created under FunctionValues[0], the same entry Values reads from.
             ChannelFunctionValueType v = this.FunctionValues[0].AddNewChannelFunctionValue();
-            Values.Add(v);
+            if (_fv != null) _fv.Add(v);
             return v;
         }
     }
@@ -319,7 +319,7 @@ using XmlLib;
             if (this.FunctionValues.Count == 0)
                 this.AddNewFunctionValues();
             ChannelFunctionValueType v = this.FunctionValues[0].AddNewChannelFunctionValue();
-            Values.Add(v);
+            if (_fv != null) _fv.Add(v);
             return v;
         }
     }
