@@ -1006,9 +1006,9 @@ namespace CTEdit
                         // we need a hidden param
                         foreach (var channel in ActiveData.Project.Channels)
                         {
-                            // A channel that is not active has its parameter set to "0".
-                            // IsActive.Value throws when IsActive has no value.
-                            if (!channel.IsActive.Value)
+                            // A channel that is not active, or whose IsActive is null, has its
+                            // parameter set to "0".
+                            if (!channel.IsActive.GetValueOrDefault())
                             {
                                 ModifyDevice.SetInitialParameterValue(channel.Definition.ParameterKey.ToString(), "0");
                             }
