@@ -217,9 +217,10 @@ namespace Ets.Plugin.Helper.Archive
                 try
                 {
                     string subPath = "";
-                    if (fi.DirectoryName.Length > sourcePath.Length + 1)
+                    if (fi.DirectoryName.Length > sourcePath.Length)
                     {
-                        subPath = fi.DirectoryName.Substring(sourcePath.Length + 1);
+                        subPath = fi.DirectoryName.Substring(sourcePath.Length).TrimStart(
+                            System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar);
                     }
 
                     string dirToCopy = System.IO.Path.Combine(destinationPath, subPath);
@@ -291,9 +292,10 @@ namespace Ets.Plugin.Helper.Archive
                 try
                 {
                     string subPath = "";
-                    if (fi.DirectoryName.Length > sourcePath.Length + 1)
+                    if (fi.DirectoryName.Length > sourcePath.Length)
                     {
-                        subPath = fi.DirectoryName.Substring(sourcePath.Length + 1);
+                        subPath = fi.DirectoryName.Substring(sourcePath.Length).TrimStart(
+                            System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar);
                     }
 
                     string dirToCopy = System.IO.Path.Combine(destinationPath, subPath);
