@@ -63,6 +63,10 @@ namespace CTEdit.Tests.Core
             Assert.Equal("Hallo", clone.GetValue("de"));
             Assert.Equal("Salut", clone.GetValue("fr"));
             Assert.Equal(2, clone.LocalizedValue.Count);
+
+            // a value given when the parameter is made goes to the active language, or stays with a plain parameter's clone
+            Assert.Equal("Bonjour", new ETSParameter("k2", "Text2", "Bonjour", true, project).GetValue("fr"));
+            Assert.Equal("1", ((ETSParameter)new ETSParameter("k3", "Mode", "1", false, project).Clone()).Value);
         }
     }
 }

@@ -42,6 +42,12 @@ namespace CTEdit.Tests.Helper
                 DataArchiving.UnzipAndDecryptStream(s, Dir("unz2"), Dir("packed2"), "K3y-8chr");
             }
             Assert.Equal(File.ReadAllBytes(Path.Combine(Dir("enc"), "sub", "b.bin")), File.ReadAllBytes(Path.Combine(Dir("packed2"), "sub", "b.bin")));
+
+            // a source folder given with a trailing separator keeps its subfolder names, encrypted or copied
+            string src = Dir("src") + Path.DirectorySeparatorChar;
+            DataArchiving.EncryptAndZipFolder(new List<string> { src }, Dir("enc3"), Path.Combine(Dir("out"), "e.zip"), "K3y-8chr", new[] { "*.*" }, true);
+            DataArchiving.EncryptAndZipFolder(new List<string> { src }, Dir("copy"), Path.Combine(Dir("out"), "c.zip"), "K3y-8chr", new[] { "*.*" }, false);
+            Assert.True(File.Exists(Path.Combine(Dir("enc3"), "sub", "b.bin")) && File.Exists(Path.Combine(Dir("copy"), "sub", "b.bin")));
         }
 
         [Fact]
