@@ -1,129 +1,91 @@
-using System;
-using System.Collections.Generic;
-using System.Xml;
+using CTEdit.ProjectData.interfaces;
 using XmlLib;
 
 namespace CTEdit.ProjectData
 {
-	 /*   Liste der LocalizedItem1Type-Elemente    */
-	public class LocalizedItem1TypeList : CustomListBase
-	{
-		/// <summary>
-		/// The element info describing which type this list creates.
+    /// <summary>
+    /// Complex type to store a languae item.
+    /// </summary>
+	public class LocalizedItem1Type : CustomElementBase, ILocalizedItem
+    {
+
+
+        /// <summary>
+        /// Parameterless form, named "LocalizedItem" with empty prefix and namespace. It builds
+        /// only the attribute list; the "value" content attribute is set up only by the list-driven
+        /// constructor below.
+        /// </summary>
+        public LocalizedItem1Type ()
+            :base("",
+                    "LocalizedItem",
+                    "",
+                    ClassNameEnumeration.LocalizedItem1Type) 
+		{
+            _attributeList = new LocalizedItem1TypeAttributeList(this);
+		}
+
+        /// <summary>
+        /// Used when the element comes from a list: its default value and usage come from the
+        /// list's element info.
+        /// </summary>
+        public  LocalizedItem1Type (ListElementInfos elementInfos) : 
+            base (elementInfos, ClassNameEnumeration.LocalizedItem1Type) 
+        {
+            _attributeList = new LocalizedItem1TypeAttributeList(this);
+            // The content is registered under "value" with the schema type "LocalizedItem_t",
+            // separate from the "Value" attribute in the attribute list.
+            _value = new XmlLib.XmlAttribString ( this, "value", elementInfos.DefaultValue, elementInfos.XmlElementUsage, "LocalizedItem_t");
+        }
+        
+        
+        /// <summary>
+		/// Keyword value
+		/// Content type "xs:string"
 		/// </summary>
-		private readonly CustomListElementInfos _listElementInfo;
-
-		#region public Properties	 /*   Zugriffsfunktionen der Liste    */
-
-		/// <summary>   
-		/// Konstruktor   
-		/// </summary>   
-		/// <param name="sPrefix">Das Präfix für das Xml Element</param>
-		/// <param name="sElementName">Der Name des Listenelementes</param>
-		/// <param name="sNamespaceURI">Der NamespaceURI für das Xml Element</param>
-		/// <param name="sDefaultValue">Der Default für das Element</param>
-		/// <param name="elementUsage">Required/Optional etc... Vorgabe für dieses Restriktion.</param>
-		/// <param name="parent">Das Parentelement, in dem die Liste enthalten ist</param>
-		/// <param name="minOccurs">Die minimale Anzahl des Elements in der Liste</param>
-		/// <param name="maxOccurs">Die maximale Anzahl des Elements in der Liste</param>
-		public LocalizedItem1TypeList(string sPrefix, string sElementName, string sNamespaceURI, string sDefaultValue, XmlElementUsage elementUsage, ElementBase parent, int minOccurs, int maxOccurs)
-				: base(parent, minOccurs, maxOccurs)
+		public XmlLib.XmlAttribString Value
 		{
-			// Per-entry bounds are fixed at 1 to int.MaxValue, so any number of localized entries
-			// is allowed.
-			_listElementInfo = new CustomListElementInfos(ClassNameEnumeration.LocalizedItem1Type, sPrefix, sElementName, sNamespaceURI, typeof (LocalizedItem1Type), sDefaultValue, elementUsage, 1, 2147483647);
-			AddElementInfo(_listElementInfo);
+			get
+			{
+				return (XmlLib.XmlAttribString)_value;
+			}
 		}
 
-		/// <summary>   
-		/// Das erste Element in der Liste. 
-		/// </summary>   
-		public LocalizedItem1Type First
+		/// <summary>
+		/// Attributes of the XmlElement : "LocalizedItem_t" 
+		/// </summary>
+		public LocalizedItem1TypeAttributeList Attributes
 		{
-			// Throws when the list is empty.
-			get { return (LocalizedItem1Type) _list[0]; }
+			get
+			{
+                return (LocalizedItem1TypeAttributeList)_attributeList;
+			}
+            set
+            {
+                _attributeList = value;
+            }
 		}
 
-		/// <summary>   
-		/// Das i-te Element in der Liste.
-		/// </summary>   
-		public LocalizedItem1Type this[int i]
+        /// <summary>
+        /// Language key attribute
+        /// </summary>
+        public string LanguageKey
+        {
+            get { return Attributes.LanguageKey.Value; }
+            set { Attributes.LanguageKey.Value = value; }
+        }
+
+        /// <summary>
+        /// Language value
+        /// </summary>
+		public string LanguageValue
 		{
-			// An index outside 0..Count-1 throws from the underlying list.
-			get { return (LocalizedItem1Type) _list[i]; }
-		}
+			// Reads the "Value" attribute, not the element content held in Value.
+			get
+			{
+                return Attributes.Value.Value;
+			}
+            set { Attributes.Value.Value = value; }
+        }
 
-		/// <summary>   
-		/// Hinzufügen eines neuen LocalizedItem1Type - Elements zur Liste.   
-		/// </summary>   
-		public LocalizedItem1Type AddNewLocalizedItem()
-		{
-			// The cast relies on typeof(LocalizedItem1Type) being registered for this element
-			// name.
-			var element = (LocalizedItem1Type) AddNewObject(_listElementInfo.ElementName);
-			return element;
-		}
-
-		/// <summary>   
-		/// Erstellen des neuen LocalizedItem1Type - Elements.   
-		/// </summary>   
-		public LocalizedItem1Type NewLocalizedItem()
-		{
-			// Creates the element without adding it to the list.
-			return (LocalizedItem1Type) NewObject(_listElementInfo.ElementName);
-		}
-
-		#endregion //public Properties
-	}
-
-
-	/// <summary>   
-	/// Attribute des LocalizedItem1Type-Typs.  
-	/// </summary>   
-	public class LocalizedItem1TypeAttributeList : AttributeList
-	{
-		/// <summary>   
-		/// Attribut LanguageKey.  
-		/// </summary>   
-		private XmlAttribString _attrLanguageKey;
-
-		/// <summary>   
-		/// Attribut Value.  
-		/// </summary>   
-		private XmlAttribString _attrValue;
-
-		/// <summary>  
-		/// Konstruktor.  
-		/// </summary>  
-		public LocalizedItem1TypeAttributeList(ElementBase parent) : base(parent)
-		{
-			// Both attributes are Required and, unlike the other attribute lists, have an empty
-			// schema type string.
-			_attrLanguageKey = new XmlAttribString(parent, "LanguageKey", "", XmlElementUsage.Required, "");
-			_attrValue = new XmlAttribString(parent, "Value", "", XmlElementUsage.Required, "");
-
-			// Capacity 2 matches the two attributes added below.
-			ListOfAttributes = new List<XmlAttribBase>(2);
-			ListOfAttributes.Add(_attrLanguageKey);
-			ListOfAttributes.Add(_attrValue);
-		}
-
-		/// <summary>  
-		/// Zugriff auf das LanguageKey-Attribut.  
-		/// </summary>  
-		public XmlAttribString LanguageKey
-		{
-			get { return _attrLanguageKey; }
-			set { _attrLanguageKey = value; }
-		}
-
-		/// <summary>  
-		/// Zugriff auf das Value-Attribut.  
-		/// </summary>  
-		public XmlAttribString Value
-		{
-			get { return _attrValue; }
-			set { _attrValue = value; }
-		}
-	}
+    } // Class
 }
