@@ -155,9 +155,8 @@ using XmlLib;
         
         public ChannelValue3TypeList(string sPrefix, string sElementName, string sNamespaceURI, string sDefaultValue, XmlLib.XmlElementUsage elementUsage, XmlLib.ElementBase parent, int minOccurs, int maxOccurs) : 
                 base(parent, minOccurs, maxOccurs) {
-            // A ChannelValue list needs at least one entry and has no practical upper bound
-            // (2147483647 is int.MaxValue).
-            this._listElementInfo = new CTEdit.ProjectData.CustomListElementInfos(CTEdit.ProjectData.ClassNameEnumeration.ChannelValue3Type, sPrefix, sElementName, sNamespaceURI, typeof(CTEdit.ProjectData.ChannelValue3Type), sDefaultValue, elementUsage, 1, 2147483647);
+            // A ChannelValue list needs at least one entry and has no practical upper bound.
+            this._listElementInfo = new CTEdit.ProjectData.CustomListElementInfos(CTEdit.ProjectData.ClassNameEnumeration.ChannelValue3Type, sPrefix, sElementName, sNamespaceURI, typeof(CTEdit.ProjectData.ChannelValue3Type), sDefaultValue, elementUsage, 1, int.MaxValue);
             this.AddElementInfo(this._listElementInfo);
         }
         public ChannelValue3Type First {
@@ -398,7 +397,7 @@ using XmlLib;
                 base(parent, minOccurs, maxOccurs) {
             // Communication objects are optional (min 0) with no practical upper bound
             // (int.MaxValue).
-            this._listElementInfo = new CTEdit.ProjectData.CustomListElementInfos(CTEdit.ProjectData.ClassNameEnumeration.CommunicationObjectType, sPrefix, sElementName, sNamespaceURI, typeof(CTEdit.ProjectData.CommunicationObjectType), sDefaultValue, elementUsage, 0, 2147483647);
+            this._listElementInfo = new CTEdit.ProjectData.CustomListElementInfos(CTEdit.ProjectData.ClassNameEnumeration.CommunicationObjectType, sPrefix, sElementName, sNamespaceURI, typeof(CTEdit.ProjectData.CommunicationObjectType), sDefaultValue, elementUsage, 0, int.MaxValue);
             this.AddElementInfo(this._listElementInfo);
         }
         public CommunicationObjectType First {

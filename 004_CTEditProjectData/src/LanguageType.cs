@@ -32,7 +32,7 @@ namespace CTEdit.ProjectData
 		{
 			// Each entry is created as a LanguageType; the per-entry bounds are fixed at 1 to
 			// int.MaxValue here, independent of the minOccurs/maxOccurs passed to the base.
-			_listElementInfo = new CustomListElementInfos(ClassNameEnumeration.LanguageType, sPrefix, sElementName, sNamespaceURI, typeof (LanguageType), sDefaultValue, elementUsage, 1, 2147483647);
+			_listElementInfo = new CustomListElementInfos(ClassNameEnumeration.LanguageType, sPrefix, sElementName, sNamespaceURI, typeof (LanguageType), sDefaultValue, elementUsage, 1, int.MaxValue);
 			AddElementInfo(_listElementInfo);
 		}
 

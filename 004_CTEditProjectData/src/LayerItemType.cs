@@ -33,7 +33,7 @@ namespace CTEdit.ProjectData
 		{
 			// Per-entry bounds are fixed at 1 to int.MaxValue, so a layer item may hold any number
 			// of entries.
-			_listElementInfo = new CustomListElementInfos(ClassNameEnumeration.LayerItemType, sPrefix, sElementName, sNamespaceURI, typeof (LayerItemType), sDefaultValue, elementUsage, 1, 2147483647);
+			_listElementInfo = new CustomListElementInfos(ClassNameEnumeration.LayerItemType, sPrefix, sElementName, sNamespaceURI, typeof (LayerItemType), sDefaultValue, elementUsage, 1, int.MaxValue);
 			AddElementInfo(_listElementInfo);
 		}
 

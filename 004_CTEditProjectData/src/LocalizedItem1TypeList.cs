@@ -31,7 +31,7 @@ namespace CTEdit.ProjectData
 		{
 			// Per-entry bounds are fixed at 1 to int.MaxValue, so any number of localized entries
 			// is allowed.
-			_listElementInfo = new CustomListElementInfos(ClassNameEnumeration.LocalizedItem1Type, sPrefix, sElementName, sNamespaceURI, typeof (LocalizedItem1Type), sDefaultValue, elementUsage, 1, 2147483647);
+			_listElementInfo = new CustomListElementInfos(ClassNameEnumeration.LocalizedItem1Type, sPrefix, sElementName, sNamespaceURI, typeof (LocalizedItem1Type), sDefaultValue, elementUsage, 1, int.MaxValue);
 			AddElementInfo(_listElementInfo);
 		}
 
