@@ -84,9 +84,9 @@ namespace CTEdit.Persistence
             Project project = null;
             try
             {
-                using (var file = new FileStream(filename, FileMode.Open))
+                using (var file = new FileStream(filename, FileMode.Open, FileAccess.Read))
                 {
-                    var formatter = new BinaryFormatter();
+                    var formatter = new BinaryFormatter { Binder = new ProjectTypesBinder() };
                     project = (Project)formatter.Deserialize(file);
                 }
             }
@@ -1004,6 +1004,33 @@ namespace CTEdit.Persistence
             Undefined,
             LoadFromBlob,
             LoadFromExternalProjectFile
+        }
+
+        /// <summary>
+        /// Lets a project file create only the types a project is made of: those of the editor and
+        /// the helper library, enums, and the generic collections that hold them. Any other type
+        /// (a delegate among them) fails the load.
+        /// </summary>
+        private sealed class ProjectTypesBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName, false);
+                if (type == null || !IsProjectType(type))
+                    throw new SerializationException("type not allowed in a project file: " + typeName);
+                return type;
+            }
+
+            private static bool IsProjectType(Type type)
+            {
+                if (type.IsArray)
+                    return IsProjectType(type.GetElementType());
+                if (typeof(Delegate).IsAssignableFrom(type) || (type.IsGenericType && !type.GetGenericArguments().All(IsProjectType)))
+                    return false;
+                return type.Assembly == typeof(Project).Assembly || type.Assembly == typeof(CommunicationObject).Assembly
+                    || type.IsPrimitive || type.IsEnum || type == typeof(string)
+                    || type.Namespace == "System.Collections.Generic" || type.Namespace == "System.Collections.ObjectModel";
+            }
         }
     }
 }

@@ -6,6 +6,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Xml;
 using CTEdit.Controls.Scheduler;
 using CTEdit.Core;
@@ -217,6 +218,23 @@ namespace CTEdit.Tests.Core
             // Put back, the file passes the check and loads up to the step that needs WPF.
             File.WriteAllBytes(file, original);
             Assert.True(StopsForWpf(() => new ProjectLoad(opened).LoadFromXml(file, null)));
+        }
+
+        [Fact]
+        public void Load_FileOfTheDefaultFormatIsOpenedForReadingOnly_AndCreatesOnlyTheTypesOfAProject()
+        {
+            // A file of the default (binary) format that holds something other than a project.
+            string file = Path.Combine(mDir, "Other.bin");
+            using (FileStream stream = File.Create(file))
+                new BinaryFormatter().Serialize(stream, new Version(1, 2));
+            Project open = mData.Project;
+
+            Exception refused = Assert.Throws<UnableToLoadProjectFileException>(() => new ProjectLoad(mData).Load(file));
+            Assert.Contains("System.Version", refused.InnerException.Message);
+            // Another program has the file open for reading: the load still gets to its content.
+            using (new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read))
+                Assert.Throws<UnableToLoadProjectFileException>(() => new ProjectLoad(mData).Load(file));
+            Assert.Same(open, mData.Project);
         }
 
         [Fact]
