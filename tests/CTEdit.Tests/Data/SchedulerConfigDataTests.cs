@@ -32,10 +32,9 @@ namespace CTEdit.Tests.Data
                 resource.CopyTo(file);
             }
             SchedulerDefaultSetup.SetupFile = mFile;
-            SchedulerDefaultSetup setup = (SchedulerDefaultSetup)typeof(SchedulerDefaultSetup)
-                .GetMethod("Load", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            MethodInfo load = typeof(SchedulerDefaultSetup).GetMethod("Load", BindingFlags.NonPublic | BindingFlags.Static);
+            SchedulerDefaultSetup setup = (SchedulerDefaultSetup)load.Invoke(null, null);
 
-            // Load gives null when the file does not deserialize.
             Assert.NotNull(setup);
             Assert.Equal(TimeSpan.Zero, setup.TimelineStart);
             Assert.Equal(new TimeSpan(23, 59, 59), setup.TimelineEnd);
@@ -57,6 +56,10 @@ namespace CTEdit.Tests.Data
             Assert.Equal("Channel", template.Category);
             Assert.Empty(template.Intervals);
             Assert.NotSame(setup.Categories[2].TemplateNewScenario, template);
+
+            // A file cut short does not deserialize: Load passes the error on for Instance to show.
+            File.WriteAllText(mFile, File.ReadAllText(mFile).Substring(0, 300));
+            Assert.IsType<InvalidOperationException>(Assert.Throws<TargetInvocationException>(() => load.Invoke(null, null)).InnerException);
         }
     }
 }

@@ -65,8 +65,9 @@ namespace CTEdit.Controls.Scheduler
                     {
                         MessageBox.Show(Resources.SchedulerDefaultSetup_ErrorPrefix + ex.Message);
                     }
-                    // Load returns null both when the file is missing and when it fails to parse,
-                    // so either case falls through to the embedded resource.
+                    // Load returns null when the file is missing and throws, shown above, when it
+                    // fails to parse; either case falls through to the embedded resource, which is
+                    // saved only where no file is there, so a file that fails to parse is kept.
                     if (_Instance == null)
                     {
                         _Instance = SchedulerDefaultSetup.LoadFromResourceFile();
@@ -74,7 +75,7 @@ namespace CTEdit.Controls.Scheduler
                         {
                             _Instance = SchedulerDefaultSetup.GenerateDefaultSetup();
                         }
-                        needToGenerateDefaultSetup = true;
+                        needToGenerateDefaultSetup = !File.Exists(GetSetupFile());
                     }
 
                     if (needToGenerateDefaultSetup)
@@ -459,7 +460,7 @@ namespace CTEdit.Controls.Scheduler
             }
 
             // The reader is closed in the finally block even when parsing fails; a parse failure
-            // returns null.
+            // is passed on to Instance, which shows it.
             StreamReader streamReader = new StreamReader(setupFile);
             if (streamReader != null)
             {
@@ -470,6 +471,7 @@ namespace CTEdit.Controls.Scheduler
                 }
                 catch (Exception)
                 {
+                    throw;
                 }
                 finally
                 {
