@@ -734,9 +734,8 @@ namespace IconConverter {
                 int picOffset = (header[13] << 24) + (header[12] << 16) + (header[11] << 8) + header[10];
                 byte[] uncompressedPictureLine = new byte[width * 3 + pad];
                 byte[] imageBuffer = new byte[width * height * 2];
-                // Reads the rest of the header, up to the pixel data, into the line buffer as
-                // scratch.
-                br.Read(uncompressedPictureLine, 0, picOffset - 26);
+                // Reads past the rest of the header, up to the pixel data.
+                br.ReadBytes(picOffset - 26);
                 // BMP stores rows bottom-up. Filling the buffer from its end backwards, each row
                 // starting with its last pixel, puts the image top row first and left to right.
                 int pointer = height * width * 2 - 1;
@@ -1221,9 +1220,8 @@ namespace IconConverter {
             float ret = def;
             XmlNode node = null;
             if ((node = menuItem.Attributes.GetNamedItem(attr)) != null) {
-                // Parses with the current culture, while Write2ByteFloat and Write4ByteFloat use
-                // the invariant culture.
-                if (float.TryParse(node.Value, out ret) == false) ret = def;
+                // Parses with the invariant culture, as Write2ByteFloat and Write4ByteFloat do.
+                if (float.TryParse(node.Value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out ret) == false) ret = def;
             }
             return ret;
         }

@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Text;
 using IconConverter;
 using Xunit;
@@ -118,6 +120,47 @@ namespace CTEdit.Tests.IconConverterTests
                 byte[] tm = inp.Out("timing.bin");
                 Assert.Equal(new byte[] { 0, 6, 5, 0xFF, 1, 0, 0, 0, 0xFF }, ConverterJobTests.Sub(tm, 0, 9));
                 Assert.Equal(new byte[] { 2, 0, 0x68, 0x01, 9, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 1, 0x11 }, ConverterJobTests.Sub(tm, 4 + 194, 14));
+            }
+        }
+
+        [Fact]
+        public void Pictures_BitmapEightPixelsWideIsRead()
+        {
+            using (ConverterInputs inp = new ConverterInputs())
+            {
+                inp.Bitmap("c.bmp", 8, 1, (x, y) => new byte[] { 0, 0, 255 });
+                inp.Write("PictureMapping.xml", "<Pictures><Picture name='c.bmp' id='1' /></Pictures>");
+                using (Converter conv = new Converter())
+                {
+                    RoomControllerPath p = inp.Path0(conv);
+                    conv.ProcessPictures(p);
+                    conv.WriteIconBinary(p);
+                }
+                // one header entry, then the eight red pixels as one run
+                Assert.Equal(new byte[] { 10, 0, 0, 0, 3, 0, 0, 0, 1, 0, 0x87, 0x00, 0xF8 }, inp.Out("pictures.bin"));
+            }
+        }
+
+        [Fact]
+        public void Menu_HeaterLimitsAreReadAsWrittenWhateverTheCulture()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                using (ConverterInputs inp = new ConverterInputs())
+                {
+                    inp.Write("Menu.xml", "<MenuStructure><MenuItemCollection Count='1'><MenuItem FunctionID='21' ControlType='1'"
+                        + " MinValue='5.5' MaxValue='30.5' Intervall='0.5' /></MenuItemCollection></MenuStructure>");
+                    using (Converter conv = new Converter())
+                        conv.WriteMenuBinary(inp.Path0(conv));
+                    byte[] limits = new[] { 5.5f, 30.5f, 0.5f }.SelectMany(BitConverter.GetBytes).ToArray();
+                    Assert.Contains(BitConverter.ToString(limits), BitConverter.ToString(inp.Out("config.bin")));
+                }
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
             }
         }
 
