@@ -128,9 +128,10 @@ namespace CTEdit.Controls
 
         private void mGrid_CellUpdating(object sender, CellUpdatingEventArgs e)
         {
-            // The record is captured before the edit commits so CellUpdated can report the
+            // A copy of the record is taken before the edit commits so CellUpdated can report the
             // previous state alongside the new one.
-            mOldValue = ConvertRecord(e.Record);
+            var record = ConvertRecord(e.Record);
+            mOldValue = new Language(record.Id, record.IsActive) { Index = record.Index };
             // Don't allow the value to persist.
             e.Cancel = _Languages.Count(l => l.IsActive) == 1 && mOldValue.IsActive;
         }
